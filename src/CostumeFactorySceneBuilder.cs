@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Lays out every costume piece of one type in a near-square grid, filling columns bottom to top
+/// before moving right.
+/// </summary>
+public class CostumeFactorySceneBuilder : MonoBehaviour
+{
+    public GameObject CharacterLineObj;
+    private int counterX;
+    private int counterY;
+    public CostumeType ofType;
+    public float startPercent;
+    public float yDistanceOffset = 2f;
+
+    public float xDistanceOffset = 12f;
+    public float endPercent = 1f;
+    private void Start()
+    {
+        this.counterX = 0;
+        this.counterY = 0;
+        List<CostumePieceInfo> list = Enumerable.ToList<CostumePieceInfo>(Enumerable.Where<CostumePieceInfo>(GameVarDatabase.AllCostumeInfos(), (Func<CostumePieceInfo, bool>)(o => o.Type == this.ofType)));
+        // Column height is the ceiling of the square root of the count, e.g. 10 pieces gives
+        // columns of 4, so 3 columns.
+        int num = Mathf.CeilToInt(Mathf.Sqrt((float)list.Count));
+        for (int index = 0; index < list.Count; ++index)
+        {
+            // Keeps only pieces whose fraction index/count lies within [startPercent, endPercent],
+            // e.g. with 10 pieces and 0.5..1 it keeps indices 5 to 9.
+            if ((double)index * 1.0 / (double)list.Count >= (double)this.startPercent && (double)index * 1.0 / (double)list.Count <= (double)this.endPercent)
+            {
+                GameObject gameObject = UnityEngine.Object.Instantiate((UnityEngine.Object)this.CharacterLineObj) as GameObject;
+                // The line prefab must carry a CostumeInfoSource, or this throws.
+                gameObject.GetComponent<CostumeInfoSource>().PieceInfo = list[index];
+                // Grid counters advance only for kept pieces, so a filtered subset still starts at
+                // the origin with no gaps.
+                gameObject.transform.localPosition = new Vector3((float)this.counterX * this.xDistanceOffset, (float)this.counterY * this.yDistanceOffset, 0.0f);
+                ++this.counterY;
+                if (this.counterY == num)
+                {
+                    this.counterY = 0;
+                    ++this.counterX;
+                }
+            }
+        }
+    }
+}

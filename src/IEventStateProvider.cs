@@ -1,0 +1,7 @@
+public interface IEventStateProvider<S>
+{
+	/// <summary>
+	/// Reading this returns a snapshot of the state S.
+	/// </summary>
+	S CurrentState { get;}
+}

@@ -1,0 +1,7 @@
+public interface ILanguageService
+{
+	/// <summary>
+	/// Current language code used for localized text.
+	/// </summary>
+	string Language { get; }
+}

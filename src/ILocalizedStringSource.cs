@@ -1,0 +1,7 @@
+public interface ILocalizedStringSource
+{
+	/// <summary>
+	/// Already localized text, ready to display.
+	/// </summary>
+	string String {get;}
+}

@@ -1,0 +1,7 @@
+public interface IWebVersion
+{
+	/// <summary>
+	/// Bundle version string of the web build.
+	/// </summary>
+	string WebBundleVersion { get;}
+}
