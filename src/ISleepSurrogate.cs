@@ -1,8 +1,5 @@
 using UnityEngine;
 
-public interface ISleepSurrogate {
-}
-
 public static class ISleepSurrogateExtensions {
     /// <summary>
     /// Returns defaultValue when the key is absent instead of throwing.

@@ -17,10 +17,3 @@ public class NullWakeSurrogate : IWakeSurrogate {
         throw new System.Collections.Generic.KeyNotFoundException();
     }
 }
-
-
-public interface IWakeSurrogate {
-    bool CanRetrieveValue(string key);
-    T RetrieveValue<T>(string key);
-    T[] RetrieveValues<T>(string key);
-}

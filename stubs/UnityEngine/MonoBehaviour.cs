@@ -1,0 +1,61 @@
+// Stand-in of the Unity engine: only what the game's code uses.
+using System;
+using System.Collections;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class MonoBehaviour : Behaviour
+    {
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            return Coroutines.Start(this, routine, null);
+        }
+
+        public Coroutine StartCoroutine(string methodName)
+        {
+            return StartCoroutine(methodName, null);
+        }
+
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var method = Messages.Find(GetType(), methodName);
+            if (method == null)
+                throw new ArgumentException("Coroutine '" + methodName + "' couldn't be started!");
+            var args = method.GetParameters().Length == 0 ? null : new[] { value };
+            var routine = (IEnumerator)method.Invoke(this, args);
+            return Coroutines.Start(this, routine, methodName);
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            Coroutines.Stop(this, methodName);
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null) routine.Stop();
+        }
+
+        public void StopAllCoroutines()
+        {
+            Coroutines.StopAll(this);
+        }
+
+        public void Invoke(string methodName, float time)
+        {
+            StartCoroutine(InvokeLater(methodName, time));
+        }
+
+        IEnumerator InvokeLater(string methodName, float time)
+        {
+            yield return new WaitForSeconds(time);
+            Messages.Send(this, methodName, null);
+        }
+
+        public static void print(object message)
+        {
+            Debug.Log(message);
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: a fresh engine scene for each test, and small helpers to build objects in it.
+/// </summary>
+public abstract class SceneTest : IDisposable
+{
+    protected SceneTest()
+    {
+        Engine.Start();
+        Engine.Reset();
+    }
+
+    public virtual void Dispose()
+    {
+        Engine.Reset();
+    }
+
+    protected static T Make<T>(string name = null, Transform parent = null) where T : Component
+    {
+        var go = new GameObject(name ?? typeof(T).Name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        return go.AddComponent<T>();
+    }
+
+    protected static void Set(object target, string field, object value)
+    {
+        var type = target.GetType();
+        while (type.GetField(field, Flags) == null) type = type.BaseType;
+        type.GetField(field, Flags).SetValue(target, value);
+    }
+
+    protected static object Get(object target, string field)
+    {
+        var type = target.GetType();
+        while (type.GetField(field, Flags) == null) type = type.BaseType;
+        return type.GetField(field, Flags).GetValue(target);
+    }
+
+    const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+}
