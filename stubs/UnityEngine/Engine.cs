@@ -63,6 +63,7 @@ namespace UnityEngine
             Time.ResetClock();
             Resources.ClearRegisteredContent();
             ResetModules();
+            ResetRender();
         }
 
         static partial void ResetModules();
@@ -70,6 +71,8 @@ namespace UnityEngine
         static partial void BeforeUpdate();
         static partial void AfterLateUpdate();
         static partial void EnabledChanged(Component component, bool enabled);
+        static partial void RenderFrame();
+        static partial void ResetRender();
 
         /// <summary>Builds an asset (a prefab): its objects are not in the scene and get no messages.</summary>
         public static T CreateAsset<T>(Func<T> build) where T : Object
@@ -114,6 +117,7 @@ namespace UnityEngine
             Coroutines.Resume(Coroutines.Phase.Update);
             Broadcast("LateUpdate");
             AfterLateUpdate();
+            RenderFrame();
             Coroutines.Resume(Coroutines.Phase.EndOfFrame);
             ProcessDestroyQueue();
         }
@@ -184,7 +188,7 @@ namespace UnityEngine
                 if (c.m_Destroyed || go.m_Destroying) return;
                 active = go.activeInHierarchy;
             }
-            bool want = active && (!(c is Behaviour b) || b.enabled);
+            bool want = active && (!(c is Behaviour b) || b.enabled) && (!(c is Renderer r) || r.enabled);
             if (want == c.m_Enabled) return;
             c.m_Enabled = want;
             if (c is MonoBehaviour mb)

@@ -1,0 +1,32 @@
+// Stand-in of the Unity engine: the device, only what the game's code uses. There is no screen to
+// play a movie on; the movie asked for is recorded.
+namespace UnityEngine
+{
+    public enum FullScreenMovieControlMode
+    {
+        Full = 0,
+        Minimal = 1,
+        CancelOnInput = 2,
+        Hidden = 3
+    }
+
+    public enum FullScreenMovieScalingMode
+    {
+        None = 0,
+        AspectFit = 1,
+        AspectFill = 2,
+        Fill = 3
+    }
+
+    public static class Handheld
+    {
+        /// <summary>Not Unity's: the host reads here the path of the last movie the game played.</summary>
+        public static string LastMoviePlayed { get; internal set; }
+
+        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
+        {
+            LastMoviePlayed = path;
+            return true;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in of the Unity engine: the Unity 4 shortcut properties for the renderer and the camera.
+namespace UnityEngine
+{
+    public partial class Component
+    {
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+        public Camera camera { get { return GetComponent<Camera>(); } }
+    }
+
+    public sealed partial class GameObject
+    {
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+        public Camera camera { get { return GetComponent<Camera>(); } }
+    }
+}
