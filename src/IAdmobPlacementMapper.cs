@@ -1,0 +1,6 @@
+/// <summary>
+/// Maps the game's ad placements for AdMob.
+/// </summary>
+public interface IAdmobPlacementMapper
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Pinball critters' AdMob placements and test devices.
+/// </summary>
+public class PinballAdmobPlacementMapper : IAdmobPlacementMapper, IAdmobTestDeviceSource
+{
+}
