@@ -277,9 +277,10 @@ public class CyreNiaQuickLine : MonoBehaviour,CurvyRefreshTarget,CurvySplineList
 
 
 
-		// Inner points are used only when start and end fall in different segments. Otherwise both
-		// indices stay null and the strip is a single quad between the two interpolated ends.
-		if (points.Count > 2 && Mathf.FloorToInt(f)!=Mathf.FloorToInt(Mathf.Clamp01(FromTF) * (points.Count - 1))) {
+		// Inner points are used only when start and end fall in different (clamped) segments; TF 1 is
+		// in the last one. Otherwise both indices stay null and the strip is a single quad between
+		// the two interpolated ends.
+		if (points.Count > 2 && index1 != fromIndex1) {
 			// The inner run starts at the first whole point past the start and ends at the last
 			// whole point before the end, in whichever direction the range runs.
 			startIndex = FromTF<ToTF ? fromIndex2 : fromIndex1;
