@@ -74,7 +74,7 @@ public class ActionGate : MonoBehaviour, ISleepable {
 	}
 
 	private void Awake() {
-		this.ResetConsumer = this.AddConsumerListeningToAll<ActionConsumer, IActionDispatcherContainer>(this.ResetOn);
+		this.ResetConsumer = this.AddConsumerListeningToAll(this.ResetOn);
 		this.ResetHandler = this.gameObject.AddComponent<ComboResetHandler>();
 		// Persistence mode picks the combo reset behaviour: simultaneous resets constantly, async
 		// never resets, within-combo resets with the combo.
@@ -259,7 +259,7 @@ public class ActionGate : MonoBehaviour, ISleepable {
 	/// <summary>
 	/// Only the within-combo mode resamples sources when a combo refreshes.
 	/// </summary>
-	private void HandleOnComboReset(ComboController source, ComboEventArgs evt) {
+	private void HandleOnComboReset(ComboController controller, ComboEventArgs evt) {
 		if (this.PersistenceMode == ActionGatePersistenceMode.AsyncPositiveWithinCombo) {
 			List<IActionDispatcher> keys = this.Feedback.Keys.ToList();
 			foreach (IActionDispatcher source in keys) {

@@ -25,7 +25,7 @@ public class ComboResetHandler : MonoBehaviour, IDispatcher<ActionConsumer>, IAc
 
 	void Update()
 	{
-		if(ResetMode == ActionGateResetMode.ResetWithPerFrame)
+		if(ResetMode == ActionGateResetMode.ResetConstantly)
 			DoReset();
 	}
 

@@ -10,7 +10,7 @@ public class DestroyOnCannonFire : MonoBehaviour
     private ActionConsumer Consumer;
     private void Awake()
     {
-        this.Consumer = this.AddConsumerListeningToAll<ActionConsumer, IActionDispatcherContainer>((IEnumerable<IActionDispatcherContainer>)this.ListenTo);
+        this.Consumer = this.AddConsumerListeningToAll((IEnumerable<IActionDispatcherContainer>)this.ListenTo);
     }
     private void OnEnable()
     {

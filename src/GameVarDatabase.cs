@@ -234,7 +234,7 @@ public static class GameVarDatabase
         return Manifest.AllCostumeInfos;
     }
 
-    public static IEnumerable<SceneNode> GetAdjacentEdgesSeamless(SceneNode node)
+    public static IEnumerable<SceneNode> GetAdjacentEdgesSeamless(this SceneNode node)
     {
         return Manifest.SceneGraphSeamless[node];
     }

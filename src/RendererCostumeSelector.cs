@@ -53,7 +53,7 @@ public class RendererCostumeSelector : MonoBehaviour
 			foreach (IPlayer player in ProximityZoneHandler.PlayersTouching)
 			{
 				// Distance to the nearest touching player, in the XY plane.
-				closestPlayer = Mathf.Min(closestPlayer, (player.Position - (Vector2)transform.position).magnitude);
+				closestPlayer = Mathf.Min(closestPlayer, ((Vector2)player.Position - (Vector2)transform.position).magnitude);
 			}
 			// The collider's widest extent is used as the reach; a player 1 unit away with a size
 			// of 4 gives a target of 0.75.

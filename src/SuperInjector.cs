@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using ModestTree.Zenject;
 
-[System.AttributeUsage(System.AttributeTargets.Class, Inherited = true, AllowMultiple = false)]
+[System.AttributeUsage(System.AttributeTargets.Class | System.AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 public class InjectPrefabOnPostProcessAttribute : System.Attribute
 {
     public readonly string Path;

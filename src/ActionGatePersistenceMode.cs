@@ -1,0 +1,6 @@
+public enum ActionGatePersistenceMode
+{
+	SimultaneouslyPositive,
+	AsyncPositive,
+	AsyncPositiveWithinCombo
+}

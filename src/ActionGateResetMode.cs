@@ -1,0 +1,6 @@
+public enum ActionGateResetMode
+{
+	NeverReset,
+	ResetWithCombo,
+	ResetConstantly
+}

@@ -1,0 +1,1 @@
+public delegate void BumperEventHandler(PhysicsBumper sender, BumperResult result);

@@ -1,0 +1,7 @@
+/// <summary>
+/// An angle in degrees.
+/// </summary>
+public interface IAngle
+{
+	float Angle { get; }
+}

@@ -1,0 +1,4 @@
+public interface IBumperEventDispatcher
+{
+	event BumperEventHandler OnPlayerHitBumper;
+}

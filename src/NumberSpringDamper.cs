@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class NumberSpringDamper : SmoothDamper<float>
+{
+	public NumberSpringDamper() : base(Mathf.SmoothDamp)
+	{
+	}
+}
