@@ -21,9 +21,9 @@ namespace UnityEngine
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
 
-        // The screen the camera draws to: 1280 x 720 pixels (16:9), until the host's Screen is here to decide it.
-        public int pixelWidth { get { return 1280; } }
-        public int pixelHeight { get { return 720; } }
+        // The camera draws to the whole screen, whose size the host sets.
+        public int pixelWidth { get { return Screen.width; } }
+        public int pixelHeight { get { return Screen.height; } }
         public float aspect { get { return (float)pixelWidth / pixelHeight; } }
 
         // Half the height of the view at the given distance in front of the camera.

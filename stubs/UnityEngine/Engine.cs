@@ -64,12 +64,15 @@ namespace UnityEngine
             Resources.ClearRegisteredContent();
             ResetModules();
             ResetRender();
+            ResetUi();
         }
 
         static partial void ResetModules();
+        static partial void ResetUi();
         static partial void SimulatePhysics(float step);
         static partial void BeforeUpdate();
         static partial void AfterLateUpdate();
+        static partial void AfterLateUpdateUi();
         static partial void EnabledChanged(Component component, bool enabled);
         static partial void RenderFrame();
         static partial void ResetRender();
@@ -117,6 +120,7 @@ namespace UnityEngine
             Coroutines.Resume(Coroutines.Phase.Update);
             Broadcast("LateUpdate");
             AfterLateUpdate();
+            AfterLateUpdateUi();
             RenderFrame();
             Coroutines.Resume(Coroutines.Phase.EndOfFrame);
             ProcessDestroyQueue();

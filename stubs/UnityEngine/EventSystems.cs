@@ -1,0 +1,70 @@
+// Stand-in of the Unity engine: the UI event system as far as the game sets it up. It dispatches no
+// pointer events itself: a host or test calls the handlers (for example a ScrollRect's drag methods).
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        /// <summary>The first enabled event system becomes current, as in Unity; the game also sets it.</summary>
+        public static EventSystem current { get; set; }
+
+        public int pixelDragThreshold { get; set; } = 5;
+
+        void OnEnable()
+        {
+            if (current == null) current = this;
+        }
+
+        void OnDisable()
+        {
+            if (current == this) current = null;
+        }
+    }
+
+    public abstract class BaseInputModule : UIBehaviour
+    {
+    }
+
+    public class TouchInputModule : BaseInputModule
+    {
+    }
+
+    public class StandaloneInputModule : BaseInputModule
+    {
+    }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+    }
+
+    public interface IEventSystemHandler
+    {
+    }
+
+    public interface IBeginDragHandler : IEventSystemHandler
+    {
+        void OnBeginDrag(PointerEventData eventData);
+    }
+
+    public interface IDragHandler : IEventSystemHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+
+    public interface IEndDragHandler : IEventSystemHandler
+    {
+        void OnEndDrag(PointerEventData eventData);
+    }
+}
