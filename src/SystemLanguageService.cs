@@ -1,12 +1,12 @@
-using System.Globalization;
+using UnityEngine;
 
 /// <summary>
-/// The system's language as a two-letter code, such as "en".
+/// The system's language as the engine reports it, such as "English".
 /// </summary>
 public class SystemLanguageService : ILanguageService
 {
 	public string Language
 	{
-		get { return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName; }
+		get { return Application.systemLanguage.ToString(); }
 	}
 }
