@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The store SKUs of the golden ticket, the world tickets and the costume packs. The flag each
+/// lookup takes is false at every caller and does not change the SKU.
+/// </summary>
+public class PinballPurchaseMap : IPurchaseMap
+{
+	const string SKU_ROOT = "com.cyvetro.pinballcritters.";
+
+	public string SkuForGoldenTicket(bool variant)
+	{
+		return SKU_ROOT + "golden_ticket";
+	}
+
+	/// <summary>
+	/// Store SKUs are lower case, so the ID is lowered.
+	/// </summary>
+	public string SkuForWorldId(string worldId, bool variant)
+	{
+		return SKU_ROOT + "world_" + worldId.ToLowerInvariant();
+	}
+
+	public string SkuForCostumeId(string costumePackId, bool variant)
+	{
+		return SKU_ROOT + "costume_pack_" + costumePackId.ToLowerInvariant();
+	}
+
+	/// <summary>
+	/// The golden ticket, every world that can be bought and every pack that is not unlocked set
+	/// by set.
+	/// </summary>
+	public IEnumerable<string> AllAvailablePurchaseSkus
+	{
+		get
+		{
+			yield return SkuForGoldenTicket(false);
+			foreach (var world in GameVarDatabase.AllWorldZones())
+			{
+				if (world.Availability == WorldZoneAvailability.AvailableOnlyByPurchase || world.Availability == WorldZoneAvailability.AvailableByPurchaseOrWhenPurchasesDisabled)
+					yield return SkuForWorldId(world.ID, false);
+			}
+			foreach (var pack in GameVarDatabase.AllCostumePacks())
+			{
+				if (pack.PurchaseMode != CostumePackPurchaseMode.SetsIndividuallyUnlockable)
+					yield return SkuForCostumeId(pack.ID, false);
+			}
+		}
+	}
+}
