@@ -40,6 +40,11 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Whether the world point lies in the shape of this enabled collider (an edge has no inside).</summary>
+        public bool OverlapPoint(Vector2 point) { return isActiveAndEnabled && Contains(point); }
+
+        internal virtual bool Contains(Vector2 point) { return false; }
+
         /// <summary>The shape in world space: a circle's centre, a box's corners in order, an edge's points.</summary>
         internal abstract Vector2[] WorldPoints();
         internal virtual float WorldRadius() { return 0f; }
@@ -58,6 +63,8 @@ namespace UnityEngine
             var s = transform.lossyScale;
             return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
         }
+
+        internal override bool Contains(Vector2 point) { return (point - WorldPoints()[0]).magnitude <= WorldRadius(); }
     }
 
     public sealed class BoxCollider2D : Collider2D
@@ -68,6 +75,12 @@ namespace UnityEngine
         {
             float x = size.x / 2f, y = size.y / 2f;
             return new[] { World(new Vector2(-x, -y)), World(new Vector2(x, -y)), World(new Vector2(x, y)), World(new Vector2(-x, y)) };
+        }
+
+        internal override bool Contains(Vector2 point)
+        {
+            Vector2 local = (Vector2)transform.InverseTransformPoint(new Vector3(point.x, point.y, transform.position.z)) - offset;
+            return Mathf.Abs(local.x) <= size.x / 2f && Mathf.Abs(local.y) <= size.y / 2f;
         }
     }
 
