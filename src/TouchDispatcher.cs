@@ -26,7 +26,11 @@ public class TouchDispatcher : MonoBehaviour
 
 	void Update()
 	{
-		bool found = false;
+		// A followed finger that is gone without ending counts as canceled.
+		if(touchId >= 0 && !System.Array.Exists(Input.touches, t => t.fingerId == touchId))
+		{
+			end(TouchCanceled);
+		}
 
 		for(int i = 0; i < Input.touchCount; i++)
 		{
@@ -34,7 +38,6 @@ public class TouchDispatcher : MonoBehaviour
 
 			if(touchId == touch.fingerId)
 			{
-				found = true;
 				LatestTouchPos = touch.position;
 
 				if(touch.phase == TouchPhase.Ended)
@@ -48,15 +51,8 @@ public class TouchDispatcher : MonoBehaviour
 			}
 			else if(touchId == null && touch.phase == TouchPhase.Began && isOver(touch.position))
 			{
-				found = true;
 				begin(touch.fingerId, touch.position);
 			}
-		}
-
-		// A followed finger that is gone without ending counts as canceled.
-		if(touchId >= 0 && !found)
-		{
-			end(TouchCanceled);
 		}
 
 		if(Input.touchCount == 0)
