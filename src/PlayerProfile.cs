@@ -161,6 +161,14 @@ public class PlayerProfile : IPurchaseCache, IAdPlacementCache, IAdmobConfigurat
 	}
 
 	/// <summary>
+	/// The costume manager records here the IDs of the pieces it has equipped.
+	/// </summary>
+	public void SetCostumes(IEnumerable<string> costumeIds)
+	{
+		Costumes = costumeIds.ToList();
+	}
+
+	/// <summary>
 	/// Null until a class is set.
 	/// </summary>
 	public string GetCurrentClass()
