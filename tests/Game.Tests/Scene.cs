@@ -13,6 +13,21 @@ public abstract class SceneTest : IDisposable
     {
         Engine.Start();
         Engine.Reset();
+        ResetGameStatics();
+    }
+
+    /// <summary>The game's own statics outlive a scene; a fresh test starts without them.</summary>
+    static void ResetGameStatics()
+    {
+        SetStatic(typeof(SuperInjector), "appContainer", null);
+        SetStatic(typeof(PlayerProfileManager), "instance", null);
+        SetStatic(typeof(GameVarDatabase), "_manifest", null);
+        SetStatic(typeof(OnePF.OpenIAB), "payNextPurchase", false);
+    }
+
+    protected static void SetStatic(System.Type type, string field, object value)
+    {
+        type.GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(null, value);
     }
 
     public virtual void Dispose()
