@@ -164,7 +164,7 @@ namespace UnityEngine
 
         internal static void Register(ScriptableObject so)
         {
-            s_ScriptableObjects.Add(so);
+            if (!BuildingAssets) s_ScriptableObjects.Add(so);
         }
 
         internal static IEnumerable<Object> FindObjects(Type type)
