@@ -6,7 +6,7 @@ public class RendererCostumeCannon : MonoBehaviour
 	public AnimParameterSelector IsActive;
 	
 	
-	CostumeSelectorController parentComponent;
+	RendererCostumeSelector parentComponent;
 	
 	// Update is called once per frame
 	void Update () 
@@ -14,7 +14,7 @@ public class RendererCostumeCannon : MonoBehaviour
 		// The parent is looked up again each frame until one is found.
 		if (parentComponent == null)
 		{
-			parentComponent = GetComponentInParent<CostumeSelectorController>();
+			parentComponent = GetComponentInParent<RendererCostumeSelector>();
 		}
 		
 		if (parentComponent != null && parentComponent.CannonsAreActive)

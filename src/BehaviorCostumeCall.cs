@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Equips the given costume piece on a player that enters this trigger. It does nothing when
+/// GivenCostume is unassigned.
+/// </summary>
+public class BehaviorCostumeCall : MonoBehaviour
+{
+	public CostumePieceInfo GivenCostume;
+
+	void OnTriggerEnter2D(Collider2D other)
+	{
+		IPlayer player = other.gameObject.GetGameInterface<IPlayer>();
+		if (GivenCostume != null && player != null)
+		{
+			player.EquipCostumePiece(GivenCostume);
+		}
+	}
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+
+/// <summary>
+/// A node of the world map. It registers with the WorldMapNodeEventManager above it, which listens
+/// to its tap events (raised by whatever taps the node), and is highlighted while a selection
+/// handle lives.
+/// </summary>
+public class WorldMapNodeController : MonoBehaviour
+{
+	[LimitAnimParameter(LimitAnimParameterType.Bool)]
+	public AnimParameterSelector IsSelected;
+
+	public WorldMapNodeEventManager.MapDraggedEvent OnTapSelection = new WorldMapNodeEventManager.MapDraggedEvent();
+	public WorldMapNodeEventManager.MapDraggedEvent OnUntapSelection = new WorldMapNodeEventManager.MapDraggedEvent();
+
+	BooleanHandleManager SelectionManager;
+	WorldMapNodeEventManager EventManager;
+
+	/// <summary>
+	/// The manager of the handles sits on its own child, made the first time a handle is asked for.
+	/// </summary>
+	public BooleanHandle RequestSelectionHandle()
+	{
+		if (SelectionManager == null)
+		{
+			GameObject selectionObject = new GameObject("Selection");
+			selectionObject.transform.parent = transform;
+			SelectionManager = selectionObject.AddComponent<BooleanHandleManager>();
+		}
+		return SelectionManager.CreateHandle();
+	}
+
+	void OnEnable()
+	{
+		EventManager = GetComponentInParent<WorldMapNodeEventManager>();
+		if (EventManager != null)
+		{
+			EventManager.RegisterNode(this);
+		}
+	}
+
+	void OnDisable()
+	{
+		if (EventManager != null)
+		{
+			EventManager.DeregisterNode(this);
+		}
+	}
+
+	void Update()
+	{
+		IsSelected.ApplyBool(SelectionManager != null && SelectionManager.IsOverriden);
+	}
+}
