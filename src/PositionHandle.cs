@@ -12,6 +12,8 @@ public class PositionHandle : MonoBehaviour
         // repeated call does nothing.
         if (this != null)
         {
+            // Stops counting at once, so a lock released this frame no longer holds the player.
+            enabled = false;
             UnityEngine.Object.Destroy(this);
         }
     }

@@ -85,6 +85,7 @@ public static class GamePrefabs
 		var cannon = root.AddComponent<Cannon>();
 		var info = Activator.CreateInstance(typeof(Cannon).GetNestedType("CannonClientGeneratorInfo", BindingFlags.NonPublic));
 		Set(info, "Generator", generator);
+		Set(info, "Filter", new IPermissionFilterContainer());
 		((IList)Get(cannon, "Generators")).Add(info);
 		var teleporter = root.AddComponent(teleporterType);
 		Set(teleporter, "Cannon", cannon);
