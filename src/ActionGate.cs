@@ -110,9 +110,8 @@ public class ActionGate : MonoBehaviour, ISleepable {
 	}
 
 	public void PrepareForSleep (ISleepSurrogate d) {
-		// Saves each source's dispatcher CurrentState, not the latched Feedback values, in
-		// dictionary order.
-		d.WriteInts("states", (from o in Feedback select o.Key.CurrentState.IsPositive ? 1 : 0).ToArray());
+		// Saves each source's latched Feedback value, in dictionary order.
+		d.WriteInts("states", (from o in Feedback select o.Value.IsEnabled ? 1 : 0).ToArray());
 		d.WriteInt("lastRefresh", Singleton<GameController>.Instance.ComboController.NumComboRefreshes);
 	}
 

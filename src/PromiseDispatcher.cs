@@ -8,7 +8,7 @@ using UnityEngine;
 [AddComponentMenu("Action Dispatchers/Promise Dispatcher")]
 public class PromiseDispatcher : MonoBehaviour, IDispatcher<ActionConsumer>, IActionDispatcher, IPromiseDispatcher {
 
-    List<ActionConsumer> Consumers;
+    List<ActionConsumer> Consumers = new List<ActionConsumer>();
     ActionDispatcherEvent Resolved;
 
 
@@ -21,10 +21,6 @@ public class PromiseDispatcher : MonoBehaviour, IDispatcher<ActionConsumer>, IAc
 
     #region IActionDispatcher implementation
 
-    void Start() {
-        // Consumers is created in Start, so adding consumers before Start fails with a null list.
-        Consumers = new List<ActionConsumer>();
-    }
     void OnDestroy() {
         Consumers.Clear();
     }
@@ -34,6 +30,9 @@ public class PromiseDispatcher : MonoBehaviour, IDispatcher<ActionConsumer>, IAc
             // Duplicates and nulls are ignored; inserting at the front makes the reverse loop in
             // DoDispatch run in registration order.
             Consumers.Insert(0, c);
+            if (isResolved) {
+                DoDispatch(Resolved);
+            }
         }
     }
 
@@ -50,12 +49,14 @@ public class PromiseDispatcher : MonoBehaviour, IDispatcher<ActionConsumer>, IAc
         if (!isResolved) {
             isResolved = true;
             Resolved = new ActionDispatcherEvent(this, sender, CurrentState);
+            DoDispatch(Resolved);
         }
     }
     public void Resolve(ActionDispatcherEvent e) {
         if (!isResolved) {
             isResolved = true;
             Resolved = e;
+            DoDispatch(Resolved);
         }
     }
 
