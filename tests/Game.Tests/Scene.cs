@@ -56,5 +56,45 @@ public abstract class SceneTest : IDisposable
         return type.GetField(field, Flags).GetValue(target);
     }
 
+    /// <summary>A world zone under "Data/WorldZones/id".</summary>
+    protected static WorldZone MakeWorld(string id)
+    {
+        var world = ScriptableObject.CreateInstance<WorldZone>();
+        world.name = id;
+        Resources.Register("Data/WorldZones/" + id, world);
+        return world;
+    }
+
+    /// <summary>
+    /// A streamed scene of the world: a SceneNode under "Data/SceneGraph/name" and the scene of that name, which
+    /// builds one root carrying the node's SceneGraphHierarchy and whatever build puts under it; the root wakes
+    /// once built, as a scene's objects do.
+    /// </summary>
+    protected static SceneNode MakeSceneNode(string name, WorldZone world, Action<Transform> build = null)
+    {
+        var node = ScriptableObject.CreateInstance<SceneNode>();
+        node.name = name;
+        node.World = world;
+        Set(node, "Scene", new SceneInfo("Assets/Levels/" + name + ".unity"));
+        Resources.Register("Data/SceneGraph/" + name, node);
+        Application.RegisterScene(name, () =>
+        {
+            var root = new GameObject(name);
+            root.SetActive(false);
+            Set(root.AddComponent<SceneGraphHierarchy>(), "Node", node);
+            if (build != null) build(root.transform);
+            root.SetActive(true);
+        });
+        return node;
+    }
+
+    /// <summary>Makes the node current in the scene graph and runs frames until it is loaded and awake.</summary>
+    protected static void StreamTo(SceneNode node)
+    {
+        var graph = GameController.Instance.SceneGraphManager;
+        graph.ActivateNode(node);
+        Assert.True(Engine.RunUntil(() => graph.IsPresent(node)));
+    }
+
     const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 }
