@@ -55,9 +55,9 @@ public class RendererCostumeSelector : MonoBehaviour
 				// Distance to the nearest touching player, in the XY plane.
 				closestPlayer = Mathf.Min(closestPlayer, ((Vector2)player.Position - (Vector2)transform.position).magnitude);
 			}
-			// The collider's widest extent is used as the reach; a player 1 unit away with a size
-			// of 4 gives a target of 0.75.
-			float maxRadius = Mathf.Max(0.0f, ProximityCollider.bounds.size.x, ProximityCollider.bounds.size.y);
+			// The collider's widest half-size is used as the reach; a player 1 unit away with a size
+			// of 4 gives a target of 0.5.
+			float maxRadius = Mathf.Max(0.0f, ProximityCollider.bounds.extents.x, ProximityCollider.bounds.extents.y);
 			
 			Damper.Target = Mathf.Max(0.0f, 1.0f - (closestPlayer / maxRadius));
 		}
