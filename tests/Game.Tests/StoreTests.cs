@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using com.cyvetro.Promise;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 using Xunit;
 
 /// <summary>
@@ -11,12 +14,6 @@ using Xunit;
 /// </summary>
 public class StoreTests : SceneTest
 {
-    public StoreTests()
-    {
-        if (Resources.Load("Prefabs/MasterAudioBase") == null)
-            Resources.RegisterPrefab("Prefabs/MasterAudioBase", () => new GameObject("MasterAudioBase"));
-    }
-
     /// <summary>What a world's or a pack's scene object tells the dispatchers below it.</summary>
     public class Source : MonoBehaviour, IWorldZoneSource, ICostumePackSource
     {
@@ -28,9 +25,16 @@ public class StoreTests : SceneTest
         ICostumePackSource GameInterfaceSource<ICostumePackSource>.GameInterface { get { return this; } }
     }
 
-    public override void Dispose() { var n = Engine.Exceptions.Count; foreach (var e in Engine.Exceptions) System.Console.WriteLine("EXC " + e); base.Dispose(); Assert.Equal(0, n); }
+    public override void Dispose()
+    {
+        var thrown = Engine.Exceptions.ToList();
+        base.Dispose();
+        Assert.Empty(thrown);
+    }
 
     static PlayerProfile Profile { get { return PlayerProfileManager.Instance.Current; } }
+
+    static PinballBuildConfigurator Configurator { get { return SuperInjector.AppContainer.Resolve<PinballBuildConfigurator>(); } }
 
     static WorldZone World(string id, WorldZoneAvailability availability)
     {
@@ -85,7 +89,6 @@ public class StoreTests : SceneTest
         Engine.Step(0.02f);
         Assert.Equal(new[] { false, true, true, true, false, true },
             new IBooleanDispatcher[] { worldForSale, worldUnlocked, packUnlocked, packSeen, ticketForSale, ticketUnlocked }.Select(d => d.IsEnabled));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -117,7 +120,7 @@ public class StoreTests : SceneTest
         container.Resolve<IPinballPurchaseManager>().CreateBuyMenuInfo(worldId)
             .Done(info => opened = BuyMenu.CreateBuyMenu(info, container.Resolve<ModalStack>(), prefab));
         result = opened;
-        return UnityEngine.Object.FindObjectOfType<BuyMenu>();
+        return Object.FindObjectOfType<BuyMenu>();
     }
 
     static bool Loading()
@@ -146,7 +149,7 @@ public class StoreTests : SceneTest
         Assert.IsType<PurchaseCancelledException>(result.Error);
         Assert.False(menu.gameObject);
         Assert.False(Loading());
-        Assert.Equal(PinballWorldAvailability.AvailableForPurchase, SuperInjector.AppContainer.Resolve<PinballBuildConfigurator>().GetWorldAvailability("Pier"));
+        Assert.Equal(PinballWorldAvailability.AvailableForPurchase, Configurator.GetWorldAvailability("Pier"));
     }
 
     [Fact]
@@ -162,9 +165,7 @@ public class StoreTests : SceneTest
         Engine.Step(0.02f);
         Assert.Equal(BuyMenuPurchaseResult.PurchasedSilverTicket, result.Result);
         Assert.False(menu.gameObject);
-        var configurator = SuperInjector.AppContainer.Resolve<PinballBuildConfigurator>();
-        Assert.Equal(PinballWorldAvailability.Unlocked, configurator.GetWorldAvailability("Pier"));
-        Assert.Equal(PinballWorldAvailability.AvailableForPurchase, configurator.GetWorldAvailability("Beach"));
+        Assert.Equal(new[] { PinballWorldAvailability.Unlocked, PinballWorldAvailability.AvailableForPurchase }, new[] { "Pier", "Beach" }.Select(Configurator.GetWorldAvailability));
     }
 
     [Fact]
@@ -176,7 +177,7 @@ public class StoreTests : SceneTest
         var menu = OpenBuyMenu("Pier", out result);
         menu.All();
         Engine.Step(0.02f);
-        var gold = UnityEngine.Object.FindObjectOfType<BuyGoldenTicketMenu>();
+        var gold = Object.FindObjectOfType<BuyGoldenTicketMenu>();
         Assert.False(menu.gameObject);
         Assert.Equal("$0.99", gold.GoldTicketPrice.String);
 
@@ -185,7 +186,7 @@ public class StoreTests : SceneTest
         Engine.Step(0.02f);
         Assert.Equal(BuyMenuPurchaseResult.PurchasedGoldenTicket, result.Result);
         Assert.False(gold.gameObject);
-        Assert.Equal(PinballWorldAvailability.Unlocked, SuperInjector.AppContainer.Resolve<PinballBuildConfigurator>().GetWorldAvailability("Beach"));
+        Assert.Equal(PinballWorldAvailability.Unlocked, Configurator.GetWorldAvailability("Beach"));
     }
 
     static PurchaseCostumePackFlingHandler PackHandler(CostumePack pack, Action<FlingResult> onFling)
@@ -206,6 +207,11 @@ public class StoreTests : SceneTest
         return modal ? modal.GetComponent<Text>() : null;
     }
 
+    static Button Accept()
+    {
+        return ModalTitle().GetComponentsInChildren<Button>()[0];
+    }
+
     [Fact]
     public void UnpaidPackPurchaseIsNotAlertedAndBouncesThePlayerBack()
     {
@@ -214,14 +220,13 @@ public class StoreTests : SceneTest
         var handler = PackHandler(pack, r => fling = r);
         Assert.True(Profile.CheckSeenCostumePack("Pirates"));
         Assert.Equal("Buy the Pirates costume pack?", ModalTitle().text);
-        var accept = ModalTitle().GetComponentsInChildren<Button>()[0];
-        Assert.Equal("Buy for $0.99", accept.GetComponentInChildren<Text>().text);
+        Assert.Equal("Buy for $0.99", Accept().GetComponentInChildren<Text>().text);
 
-        accept.onClick.Invoke();
+        Accept().onClick.Invoke();
         Engine.Run(3, 0.02f);
         Assert.Equal(handler.ImpulseOnRejection, fling.Impulse);
         Assert.Null(ModalTitle());
-        Assert.Null(UnityEngine.Object.FindObjectOfType<AlertBox>());
+        Assert.Null(Object.FindObjectOfType<AlertBox>());
         Assert.False(Profile.CheckCostumePackPurchaseRecorded("Pirates"));
     }
 
@@ -232,9 +237,63 @@ public class StoreTests : SceneTest
         FlingResult fling = null;
         PackHandler(pack, r => fling = r);
         OnePF.OpenIAB.PayNextPurchase();
-        ModalTitle().GetComponentsInChildren<Button>()[0].onClick.Invoke();
+        Accept().onClick.Invoke();
         Engine.Run(3, 0.02f);
         Assert.Equal(0f, fling.Impulse);
-        Assert.Equal(PinballPurchaseAvailability.Unlocked, SuperInjector.AppContainer.Resolve<PinballBuildConfigurator>().GetCostumePackAvailability("Pirates"));
+        Assert.Equal(PinballPurchaseAvailability.Unlocked, Configurator.GetCostumePackAvailability("Pirates"));
+    }
+
+    [Fact]
+    public void AStoreErrorIsAlertedAndTheFlingWaitsForItsAnswer()
+    {
+        var pack = Pack("Pirates", CostumePackPurchaseMode.MustPurchase, null);
+        FlingResult fling = null;
+        var handler = PackHandler(pack, r => fling = r);
+        var store = Singleton<OpenIABPurchaseService>.Instance.gameObject;
+        store.SetActive(false);
+        Accept().onClick.Invoke();
+        Engine.Run(3, 0.02f);
+        Assert.True(Loading());
+
+        store.SetActive(true);
+        typeof(OnePF.OpenIABEventManager).GetMethod("RaisePurchaseFailed", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { 3, "Billing unavailable" });
+        Engine.Run(2, 0.02f);
+        var alert = Object.FindObjectOfType<AlertBox>();
+        Assert.Equal("Billing unavailable", alert.Message);
+        Assert.False(Loading());
+        Assert.Null(fling);
+
+        alert.GetComponentInChildren<Button>().onClick.Invoke();
+        Engine.Run(2, 0.02f);
+        Assert.Equal(handler.ImpulseOnRejection, fling.Impulse);
+    }
+
+    [Fact]
+    public void AlertShowsTitleMessageAndButtonsOnTheModalStackAndResolvesWithTheClickedIndex()
+    {
+        var result = AlertBox.Alert("Oops", "No store", "OK", "Retry", "Quit");
+        Engine.Step(0.02f);
+        var alert = Object.FindObjectOfType<AlertBox>();
+        Assert.Equal(new[] { "Oops", "No store" }, new[] { alert.Title, alert.Message });
+        Assert.Equal(new[] { "OK" }, alert.transform.Find("CancelButtons").GetComponentsInChildren<Text>().Select(t => t.text));
+        var extra = alert.transform.Find("ExtraButtons").GetComponentsInChildren<Button>();
+        Assert.Equal(new[] { "Retry", "Quit" }, extra.Select(b => b.GetComponentInChildren<Text>().text));
+        var modals = (List<KeyValuePair<GameObject, int>>)Get(Singleton<ModalStack>.Instance, "Modals");
+        Assert.Contains(new KeyValuePair<GameObject, int>(alert.gameObject, (int)ModalCategories.Alert), modals);
+
+        extra[1].onClick.Invoke();
+        extra[0].onClick.Invoke();
+        Assert.Equal(2, result.Result);
+        Assert.False(alert.gameObject);
+    }
+
+    [Fact]
+    public void DestroyingAnUnansweredAlertRejectsIt()
+    {
+        var result = AlertBox.Alert("Oops", "No store", "OK");
+        Engine.Step(0.02f);
+        Object.Destroy(Object.FindObjectOfType<AlertBox>().gameObject);
+        Engine.Step(0.02f);
+        Assert.True(result.IsRejected());
     }
 }
