@@ -267,7 +267,7 @@ public class PinballAnalyticsManager : Singleton<PinballAnalyticsManager>, IScen
 	
 	private object CreateGameplayData() {
 		Dictionary<string, object> gameData = new Dictionary<string, object>() {
-			{ "id", CurrentSceneNode },
+			{ "id", CurrentSceneNode.name },
 			{ "duration", ToTimeSpan(TimeInSceneNode) }
 		};
 		return gameData;
