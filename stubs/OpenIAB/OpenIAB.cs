@@ -17,12 +17,28 @@ namespace OnePF
 			payNextPurchase = true;
 		}
 
+		static string failNextPurchase;
+
+		/// <summary>
+		/// For tests only: the next purchase fails with the store's error message, not as a cancel.
+		/// </summary>
+		public static void FailNextPurchase(string message)
+		{
+			failNextPurchase = message;
+		}
+
 		public static void purchaseProduct(string sku, string developerPayload = "")
 		{
 			if (payNextPurchase)
 			{
 				payNextPurchase = false;
 				OpenIABEventManager.RaisePurchaseSucceeded(new Purchase(sku));
+			}
+			else if (failNextPurchase != null)
+			{
+				// 6 is the store's general error code.
+				OpenIABEventManager.RaisePurchaseFailed(6, failNextPurchase);
+				failNextPurchase = null;
 			}
 			else
 			{

@@ -126,6 +126,12 @@ namespace UnityEngine
             ProcessDestroyQueue();
         }
 
+        /// <summary>The host pauses (true) or resumes (false) the app: every live behaviour hears OnApplicationPause.</summary>
+        public static void PauseApplication(bool paused)
+        {
+            foreach (var mb in LiveBehaviours().ToList()) Messages.Send(mb, "OnApplicationPause", paused);
+        }
+
         static void StartPending()
         {
             while (s_PendingStart.Count > 0)
