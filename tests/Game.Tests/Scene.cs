@@ -23,6 +23,8 @@ public abstract class SceneTest : IDisposable
         SetStatic(typeof(PlayerProfileManager), "instance", null);
         SetStatic(typeof(GameVarDatabase), "_manifest", null);
         SetStatic(typeof(OnePF.OpenIAB), "payNextPurchase", false);
+        SetStatic(typeof(OnePF.OpenIAB), "failNextPurchase", null);
+        SetStatic(typeof(GoogleMobileAds.Common.InterstitialClient), "adForNextLoad", false);
     }
 
     protected static void SetStatic(System.Type type, string field, object value)
