@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using com.cyvetro.Promise;
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,10 +37,8 @@ public class StoreTests : SceneTest
 
     static WorldZone World(string id, WorldZoneAvailability availability)
     {
-        var world = ScriptableObject.CreateInstance<WorldZone>();
-        world.name = id;
+        var world = MakeWorld(id);
         world.Availability = availability;
-        Resources.Register("Data/WorldZones/" + id, world);
         return world;
     }
 
@@ -256,7 +253,8 @@ public class StoreTests : SceneTest
         Assert.True(Loading());
 
         store.SetActive(true);
-        typeof(OnePF.OpenIABEventManager).GetMethod("RaisePurchaseFailed", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { 3, "Billing unavailable" });
+        OnePF.OpenIAB.FailNextPurchase("Billing unavailable");
+        OnePF.OpenIAB.purchaseProduct("late answer");
         Engine.Run(2, 0.02f);
         var alert = Object.FindObjectOfType<AlertBox>();
         Assert.Equal("Billing unavailable", alert.Message);
