@@ -74,9 +74,8 @@ public class PhysicsAccelerationTowardsSplineZone : MonoBehaviour {
 
             float targetForce = ForceByVelocity.Evaluate(Mathf.InverseLerp(MinVelocity, MaxVelocity, distance)) * Force;
             Vector2 appliedForce = targetForce * dir.normalized * Time.deltaTime;
-            // The change folds in the current speed as well: it is the magnitude of baseVel plus
-            // the step force, over mass, and not only the added force.
-            float actualDelta = (Mathf.Sign(targetForce) * (baseVel + appliedForce).magnitude / player.Mass);
+            // The change is the step force over mass, with the sign of the force kept.
+            float actualDelta = (Mathf.Sign(targetForce) * appliedForce.magnitude / player.Mass);
 
             float ratio = 1;
             if (distance > 0)
