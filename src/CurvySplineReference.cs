@@ -19,14 +19,11 @@ public class CurvySplineReference : CurvySplineBase, CurvyRefreshTarget, CurvySp
         get { return new CurvySplineBase[] { Spline }; }
     }
 
-    /// <summary>
-    /// Because this is false, the Start call below turns this component off.
-    /// </summary>
     public bool DoStayAwakeOnStart
     {
         get
         {
-            return false;
+            return true;
         }
     }
 
