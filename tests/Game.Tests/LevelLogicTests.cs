@@ -8,23 +8,6 @@ using Xunit;
 /// </summary>
 public class LevelLogicTests : SceneTest
 {
-    static List<IActionDispatcherContainer> ListenTo(params IActionDispatcher[] dispatchers)
-    {
-        return dispatchers.Select(d => new IActionDispatcherContainer { Result = d }).ToList();
-    }
-
-    /// <summary>A component whose fields (name, value, ...) are set before it wakes, as a scene's are.</summary>
-    static T Build<T>(Transform parent, params object[] fields) where T : Component
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        if (parent != null) go.transform.SetParent(parent, false);
-        var component = go.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2) Set(component, (string)fields[i], fields[i + 1]);
-        go.SetActive(true);
-        return component;
-    }
-
     static List<bool> Heard(ActionConsumer consumer)
     {
         return consumer.ConsumableActions.Select(e => e.State.IsPositive).ToList();

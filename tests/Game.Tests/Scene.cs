@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -96,6 +98,23 @@ public abstract class SceneTest : IDisposable
         var graph = GameController.Instance.SceneGraphManager;
         graph.ActivateNode(node);
         Assert.True(Engine.RunUntil(() => graph.IsPresent(node)));
+    }
+
+    protected static List<IActionDispatcherContainer> ListenTo(params IActionDispatcher[] dispatchers)
+    {
+        return dispatchers.Select(d => new IActionDispatcherContainer { Result = d }).ToList();
+    }
+
+    /// <summary>A component whose fields (name, value, ...) are set before it wakes, as a scene's are.</summary>
+    protected static T Build<T>(Transform parent, params object[] fields) where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        if (parent != null) go.transform.SetParent(parent, false);
+        var component = go.AddComponent<T>();
+        for (int i = 0; i < fields.Length; i += 2) Set(component, (string)fields[i], fields[i + 1]);
+        go.SetActive(true);
+        return component;
     }
 
     const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
