@@ -51,8 +51,8 @@ public class ComboUIRenderer : MonoBehaviour
             }
         }
 
-        // Fires on every frame in which the result equals the previous frame's.
-        if (current.Equals( LastResult ))
+        // Fires on every frame in which the result differs from the previous frame's.
+        if (!current.Equals( LastResult ))
         {
             ComboChangeTrigger.ApplyTrigger();
         }
