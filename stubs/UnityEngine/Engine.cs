@@ -239,15 +239,16 @@ namespace UnityEngine
             {
                 if (go.m_Destroying) return;
                 var all = go.SelfAndDescendants(true).ToList();
+                foreach (var g in all) g.m_Destroying = true;
+                // As in Unity, the components still find each other in their OnDisable and OnDestroy.
+                foreach (var g in all)
+                    foreach (var c in g.m_Components.ToArray())
+                        if (!c.m_Destroyed) EndComponent(c);
                 foreach (var g in all)
                 {
-                    g.m_Destroying = true;
                     g.m_Destroyed = true;
                     foreach (var c in g.m_Components) c.m_Destroyed = true;
                 }
-                foreach (var g in all)
-                    foreach (var c in g.m_Components.ToArray())
-                        EndComponent(c);
                 if (go.transform.m_Parent != null) go.transform.m_Parent.m_Children.Remove(go.transform);
                 foreach (var g in all) s_Objects.Remove(g);
             }
