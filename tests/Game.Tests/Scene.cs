@@ -56,5 +56,14 @@ public abstract class SceneTest : IDisposable
         return type.GetField(field, Flags).GetValue(target);
     }
 
+    /// <summary>
+    /// A player ball: the game's "Prefabs/PlayerBody" prefab, instantiated at the given place.
+    /// </summary>
+    protected static PlayerBehaviour MakePlayer(Vector2 position)
+    {
+        var body = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/PlayerBody"), position, Quaternion.identity);
+        return body.GetComponent<PlayerBehaviour>();
+    }
+
     const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 }

@@ -1,0 +1,232 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Combos: collectibles and combo zones met by a player ball, the combo's display, and the point
+/// banks that take the combo's points.
+/// </summary>
+public class ComboTests : SceneTest
+{
+    /// <summary>Permits only the given object.</summary>
+    class PermitOnly : MonoBehaviour, IPermissionFilter
+    {
+        public GameObject Permitted;
+        public IPermissionFilter GameInterface { get { return this; } }
+        public bool FilterPermits(GameObject o) { return o == Permitted; }
+    }
+
+    public override void Dispose() { Assert.Empty(Engine.Exceptions); base.Dispose(); }
+
+    static ComboController Combo { get { return GameController.Instance.ComboController; } }
+
+    static T MakeZone<T>(float x, Transform parent = null) where T : Component
+    {
+        var zone = new GameObject(typeof(T).Name);
+        zone.transform.SetParent(parent, false);
+        zone.transform.position = new Vector3(x, 0f, 0f);
+        zone.AddComponent<CircleCollider2D>().isTrigger = true;
+        return zone.AddComponent<T>();
+    }
+
+    /// <summary>Puts the ball in the zone for a frame, then out until the zone has seen it leave.</summary>
+    static void PassThrough(PlayerBehaviour ball, Component zone)
+    {
+        ball.transform.position = zone.transform.position;
+        Engine.Step(0.02f);
+        ball.transform.position = new Vector3(-10f, 0f, 0f);
+        Engine.Run(3, 0.02f);
+    }
+
+    static PlayerBehaviour MakeBall()
+    {
+        var ball = MakePlayer(new Vector2(-10f, 0f));
+        ball.rigidbody2D.gravityScale = 0f;
+        return ball;
+    }
+
+    [Fact]
+    public void CollectibleAddsItsModifiersInTurnForPermittedPlayersUntilAComboRefresh()
+    {
+        var ball = MakeBall();
+        var stranger = MakeBall();
+        var collectible = MakeZone<PhysicsCollectible>(0f);
+        collectible.ComboModifiers.Add(new ComboModifierInfo(5));
+        collectible.ComboModifiers.Add(new ComboModifierInfo(3));
+        var filter = Make<PermitOnly>();
+        filter.Permitted = ball.gameObject;
+        collectible.Filter.Result = filter;
+        var collected = Make<ActionConsumer>();
+        collectible.OnCollected.AddActionConsumer(collected);
+
+        PassThrough(stranger, collectible);
+        PassThrough(ball, collectible);
+        PassThrough(ball, collectible);
+        PassThrough(ball, collectible);
+        Assert.Equal(8, Combo.CurrentResult.TotalPoints);
+        Assert.Equal(2, collected.ConsumePositiveActions());
+        Assert.False(collectible.IsCollectible.IsEnabled);
+
+        PassThrough(stranger, MakeZone<PhysicsRefreshComboZone>(3f));
+        Assert.True(collectible.IsCollectible.IsEnabled);
+        PassThrough(ball, collectible);
+        Assert.Equal(13, Combo.CurrentResult.TotalPoints);
+
+        int damaged = 0;
+        Combo.OnComboDamaged += (c, e) => damaged++;
+        PassThrough(stranger, MakeZone<PhysicsEndComboZone>(6f));
+        Assert.Equal(0, Combo.CurrentResult.TotalPoints);
+        Assert.Equal(1, damaged);
+    }
+
+    /// <summary>A streamed scene holding a looping collectible keyed for sleep by the id; the scene graph wakes it.</summary>
+    static PhysicsCollectible MakeSleepingScene(SceneNode node, GUIDScriptableObject id)
+    {
+        var root = new GameObject("Scene");
+        root.SetActive(false);
+        Set(root.AddComponent<SceneGraphHierarchy>(), "Node", node);
+        var collectible = MakeZone<PhysicsCollectible>(0f, root.transform);
+        Set(collectible.gameObject.AddComponent<UniqueID>(), "_GUID", id);
+        Set(collectible, "Sleep", collectible.GetComponent<UniqueID>());
+        collectible.Loop = true;
+        collectible.ComboModifiers.Add(new ComboModifierInfo(5));
+        collectible.ComboModifiers.Add(new ComboModifierInfo(3));
+        root.SetActive(true);
+        Engine.Step(0.02f);
+        return collectible;
+    }
+
+    static void Unload(Component scene)
+    {
+        GameController.Instance.SceneGraphManager.UnregisterSceneRoot(scene.transform.root);
+        Object.Destroy(scene.transform.root.gameObject);
+        Engine.Step(0.02f);
+    }
+
+    [Fact]
+    public void CollectibleKeepsItsIndexOverASleepUnlessTheComboWasRefreshedAndLoops()
+    {
+        var ball = MakeBall();
+        var node = ScriptableObject.CreateInstance<SceneNode>();
+        Set(node, "Scene", new SceneInfo("Assets/Levels/Cave.unity"));
+        var id = ScriptableObject.CreateInstance<GUIDScriptableObject>();
+
+        var collectible = MakeSleepingScene(node, id);
+        PassThrough(ball, collectible);
+        Unload(collectible);
+        collectible = MakeSleepingScene(node, id);
+        PassThrough(ball, collectible);
+        Assert.Equal(8, Combo.CurrentResult.TotalPoints);
+        PassThrough(ball, collectible);
+        Assert.Equal(13, Combo.CurrentResult.TotalPoints);
+
+        Unload(collectible);
+        Combo.RefreshCombo();
+        collectible = MakeSleepingScene(node, id);
+        PassThrough(ball, collectible);
+        Assert.Equal(18, Combo.CurrentResult.TotalPoints);
+    }
+
+    [Fact]
+    public void ComboListenerRaisesIncreaseDecreaseAndDamagedAfterItsBaseline()
+    {
+        Combo.ModifyCombo(new ComboModifierInfo(4));
+        var listener = Make<ComboListener>();
+        var raised = new List<string>();
+        listener.OnComboIncrease.AddListener(() => raised.Add("up"));
+        listener.OnComboDecrease.AddListener(() => raised.Add("down"));
+        listener.OnComboDamaged.AddListener(() => raised.Add("damaged"));
+        Engine.Step(0.02f);
+
+        Combo.ModifyCombo(new ComboModifierInfo(3));
+        Engine.Step(0.02f);
+        Combo.ModifyCombo(new ComboModifierInfo(-2));
+        Engine.Step(0.02f);
+        Engine.Step(0.02f);
+        Combo.EndCombo();
+        Engine.Step(0.02f);
+        Assert.Equal(new[] { "up", "down", "damaged", "down" }, raised);
+    }
+
+    static Animator MakeAnimator(params AnimParameterSelector[] selectors)
+    {
+        var animator = Make<Animator>();
+        string[] names = { "Change", "Increase", "Decrease", "Reset", "Tier" };
+        for (int i = 0; i < selectors.Length; i++)
+        {
+            selectors[i].Parent = animator;
+            selectors[i].Name = names[i];
+        }
+        return animator;
+    }
+
+    [Fact]
+    public void ComboRendererTriggersARiseSetsTheTierAndResetsOnARefresh()
+    {
+        Combo.Tiers.AddRange(new[] { 5, 10 });
+        var renderer = Make<ComboRenderer>();
+        var animator = MakeAnimator(new AnimParameterSelector(), renderer.ComboIncreaseTrigger, new AnimParameterSelector(), renderer.ComboResetTrigger, renderer.ComboTierState);
+        Combo.ModifyCombo(new ComboModifierInfo(7));
+        Engine.Step(0.02f);
+        Assert.True(animator.GetBool("Increase"));
+        Assert.Equal(1, animator.GetInteger("Tier"));
+
+        Combo.RefreshCombo();
+        Assert.True(animator.GetBool("Reset"));
+        Assert.False(animator.GetBool("Increase"));
+        Combo.ModifyCombo(new ComboModifierInfo(-7));
+        Engine.Step(0.02f);
+        Assert.False(animator.GetBool("Increase"));
+        Assert.Equal(0, animator.GetInteger("Tier"));
+    }
+
+    [Fact]
+    public void ComboUIRendererShowsTheTotalAndTriggersOnlyOnAChange()
+    {
+        Combo.Tiers.AddRange(new[] { 5, 20 });
+        var ui = Make<ComboUIRenderer>();
+        var animator = MakeAnimator(ui.ComboChangeTrigger, ui.ComboIncreaseTrigger, ui.ComboDecreaseTrigger);
+        ui.ComboTierState.Parent = animator;
+        ui.ComboTierState.StateName = "Progress";
+        animator.speed = 0f;
+        ui.Text = Make<TextMesh>();
+        Engine.Step(0.02f);
+        Assert.Equal("0", ui.Text.text);
+        Assert.False(animator.GetBool("Change"));
+
+        Combo.ModifyCombo(new ComboModifierInfo(5));
+        Engine.Step(0.02f);
+        Assert.Equal("5", ui.Text.text);
+        Assert.True(animator.GetBool("Change"));
+        Assert.True(animator.GetBool("Increase"));
+        Assert.Equal(0.25f, animator.GetCurrentAnimatorStateInfo(0).normalizedTime, 3);
+
+        animator.ResetTrigger("Change");
+        Engine.Step(0.02f);
+        Assert.False(animator.GetBool("Change"));
+        Combo.EndCombo();
+        Engine.Step(0.02f);
+        Assert.True(animator.GetBool("Decrease"));
+    }
+
+    [Fact]
+    public void ChargeCounterPadsTheTotalToThreeDigitsAndPlaysItsSoundOnADrop()
+    {
+        var counter = Make<ChargeCounter>();
+        counter.Charge = Make<UnityEngine.UI.Text>();
+        counter.sound = ScriptableObject.CreateInstance<AudioObject>();
+        counter.sound.name = "Drain";
+        Combo.ModifyCombo(new ComboModifierInfo(7));
+        Engine.Step(0.02f);
+        Assert.Equal("007", counter.Charge.text);
+        Combo.ModifyCombo(new ComboModifierInfo(35));
+        Engine.Step(0.02f);
+        Assert.Equal("042", counter.Charge.text);
+        Assert.Empty(MasterAudio.GroupsPlayingOn(counter.transform));
+
+        Combo.ModifyCombo(new ComboModifierInfo(-30));
+        Engine.Step(0.02f);
+        Assert.Equal("012", counter.Charge.text);
+        Assert.Equal(new[] { "Drain" }, MasterAudio.GroupsPlayingOn(counter.transform));
+    }
+}
