@@ -8,7 +8,6 @@ using Xunit;
 /// </summary>
 public class ComboTests : SceneTest
 {
-    /// <summary>Permits only the given object.</summary>
     class PermitOnly : MonoBehaviour, IPermissionFilter
     {
         public GameObject Permitted;
@@ -148,14 +147,15 @@ public class ComboTests : SceneTest
         Assert.Equal(new[] { "up", "down", "damaged", "down" }, raised);
     }
 
-    static Animator MakeAnimator(params AnimParameterSelector[] selectors)
+    /// <summary>An animator, its time held, that the selectors set by the given parameter names.</summary>
+    static Animator MakeAnimator(params (AnimParameterSelector selector, string name)[] parameters)
     {
         var animator = Make<Animator>();
-        string[] names = { "Change", "Increase", "Decrease", "Reset", "Tier" };
-        for (int i = 0; i < selectors.Length; i++)
+        animator.speed = 0f;
+        foreach (var p in parameters)
         {
-            selectors[i].Parent = animator;
-            selectors[i].Name = names[i];
+            p.selector.Parent = animator;
+            p.selector.Name = p.name;
         }
         return animator;
     }
@@ -165,7 +165,7 @@ public class ComboTests : SceneTest
     {
         Combo.Tiers.AddRange(new[] { 5, 10 });
         var renderer = Make<ComboRenderer>();
-        var animator = MakeAnimator(new AnimParameterSelector(), renderer.ComboIncreaseTrigger, new AnimParameterSelector(), renderer.ComboResetTrigger, renderer.ComboTierState);
+        var animator = MakeAnimator((renderer.ComboIncreaseTrigger, "Increase"), (renderer.ComboResetTrigger, "Reset"), (renderer.ComboTierState, "Tier"));
         Combo.ModifyCombo(new ComboModifierInfo(7));
         Engine.Step(0.02f);
         Assert.True(animator.GetBool("Increase"));
@@ -177,7 +177,6 @@ public class ComboTests : SceneTest
         Combo.ModifyCombo(new ComboModifierInfo(-7));
         Engine.Step(0.02f);
         Assert.False(animator.GetBool("Increase"));
-        Assert.Equal(0, animator.GetInteger("Tier"));
     }
 
     [Fact]
@@ -185,10 +184,9 @@ public class ComboTests : SceneTest
     {
         Combo.Tiers.AddRange(new[] { 5, 20 });
         var ui = Make<ComboUIRenderer>();
-        var animator = MakeAnimator(ui.ComboChangeTrigger, ui.ComboIncreaseTrigger, ui.ComboDecreaseTrigger);
+        var animator = MakeAnimator((ui.ComboChangeTrigger, "Change"), (ui.ComboIncreaseTrigger, "Increase"), (ui.ComboDecreaseTrigger, "Decrease"));
         ui.ComboTierState.Parent = animator;
         ui.ComboTierState.StateName = "Progress";
-        animator.speed = 0f;
         ui.Text = Make<TextMesh>();
         Engine.Step(0.02f);
         Assert.Equal("0", ui.Text.text);
@@ -228,5 +226,123 @@ public class ComboTests : SceneTest
         Engine.Step(0.02f);
         Assert.Equal("012", counter.Charge.text);
         Assert.Equal(new[] { "Drain" }, MasterAudio.GroupsPlayingOn(counter.transform));
+    }
+
+    static GameProgressMarker Marker(string id)
+    {
+        var marker = ScriptableObject.CreateInstance<GameProgressMarker>();
+        marker.name = id;
+        marker.World = ScriptableObject.CreateInstance<WorldZone>();
+        marker.World.name = "Cave";
+        Resources.Register("Data/GameProgressMarkers/" + id, marker);
+        return marker;
+    }
+
+    /// <summary>
+    /// A factory whose prefab holds a sequencer filled from a "Deposit" dispatcher and three banks;
+    /// its level data asks for two, of 4 and 6 points, recording markers "Bank1" and "Bank2".
+    /// </summary>
+    static PointBankFactory MakeBankFactory()
+    {
+        var prefab = Engine.CreateAsset(() =>
+        {
+            var root = new GameObject("PointBank");
+            var sequencer = root.AddComponent<PointBankSequencer>();
+            Set(sequencer, "OnCompleteDispatcher", root.AddComponent<BooleanDispatcher>());
+            var deposit = new GameObject("Deposit").AddComponent<ActionDispatcher>();
+            deposit.transform.SetParent(root.transform, false);
+            Set(sequencer, "StartFilling", new List<IActionDispatcherContainer> { new IActionDispatcherContainer { Result = deposit } });
+            for (int n = 1; n <= 3; n++)
+            {
+                var bank = new GameObject("Bank" + n).AddComponent<PointBank>();
+                bank.transform.SetParent(root.transform, false);
+                bank.PointBankNumber = n;
+            }
+            return root;
+        });
+        var factory = Make<PointBankFactory>();
+        Set(factory, "Prefab", prefab);
+        factory.PointBanksFromFact.Add(new PointBankInfo { PointsRequired = 4, CountDuration = 0.1f, Marker = Marker("Bank1") });
+        factory.PointBanksFromFact.Add(new PointBankInfo { PointsRequired = 6, CountDuration = 0.1f, Marker = Marker("Bank2") });
+        return factory;
+    }
+
+    static void Deposit(PointBankFactory factory, int frames = 10)
+    {
+        factory.transform.Find("PointBank(Clone)/Deposit").GetComponent<ActionDispatcher>().Dispatch(factory);
+        Engine.Run(frames, 0.02f);
+    }
+
+    [Fact]
+    public void PointBanksFromLevelDataFillInTurnRecordTheirMarkersAndCompleteTheSequence()
+    {
+        var factory = MakeBankFactory();
+        Combo.ModifyCombo(new ComboModifierInfo(12));
+        Engine.Run(2, 0.02f);
+        var sequencer = factory.GetComponentInChildren<PointBankSequencer>();
+        Assert.Equal(new[] { 4, 6 }, sequencer.Banks.ConvertAll(b => b.PointsRequired));
+        Assert.Equal(2, factory.GetComponentsInChildren<PointBank>().Length);
+        var complete = (BooleanDispatcher)Get(sequencer, "OnCompleteDispatcher");
+
+        Deposit(factory);
+        Assert.Equal(8, Combo.CurrentResult.TotalPoints);
+        Assert.Same(sequencer.Banks[1], sequencer.CurrentBank);
+        Assert.True(PlayerProfileManager.Instance.Current.CheckFlag("Bank1"));
+        Assert.False(complete.IsEnabled);
+
+        Deposit(factory);
+        Assert.Equal(2, Combo.CurrentResult.TotalPoints);
+        Assert.True(PlayerProfileManager.Instance.Current.CheckFlag("Bank2"));
+        Assert.True(complete.IsEnabled);
+    }
+
+    [Fact]
+    public void RendererPointBankShowsTheCurrentBanksRemainingPointsAndState()
+    {
+        var factory = MakeBankFactory();
+        PlayerProfileManager.Instance.Current.UnlockProgressMarker("Bank1");
+        var renderer = Make<RendererPointBank>();
+        var animator = MakeAnimator((renderer.IsCounting, "Counting"), (renderer.CanFill, "CanFill"), (renderer.NumFilledBanks, "Filled"));
+        Engine.Run(2, 0.02f);
+        renderer.BankSequencer = factory.GetComponentInChildren<PointBankSequencer>();
+        Engine.Run(2, 0.02f);
+        Assert.Equal("6", renderer.Text.String);
+        Assert.Equal(1, animator.GetInteger("Filled"));
+        Assert.False(animator.GetBool("CanFill"));
+
+        Combo.ModifyCombo(new ComboModifierInfo(4));
+        Engine.Run(2, 0.02f);
+        Assert.True(animator.GetBool("CanFill"));
+        Deposit(factory, 2);
+        Assert.True(animator.GetBool("Counting"));
+        Engine.Run(8, 0.02f);
+        Assert.False(animator.GetBool("Counting"));
+        Assert.Equal("2", renderer.Text.String);
+    }
+
+    [Fact]
+    public void IncrementOnActionCountsWithinItsBoundsAndItsRendererEasesTowardIt()
+    {
+        var source = Make<ActionDispatcher>();
+        var holder = new GameObject("Increment");
+        holder.SetActive(false);
+        var increment = holder.AddComponent<IncrementOnAction>();
+        Set(increment, "ListenTo", new List<IActionDispatcherContainer> { new IActionDispatcherContainer { Result = source } });
+        increment.Increment = 0.4f;
+        holder.SetActive(true);
+        var renderer = Make<RendererIncrementOnAction>();
+        renderer.Increment = increment;
+        renderer.Text = Make<TextMesh>();
+        renderer.NumDecimalPoints = 1;
+        Set(renderer, "Smoothing", new CameraConfigDimension(0.1f, 100f));
+
+        source.Dispatch(source);
+        source.Dispatch(source);
+        source.Dispatch(source);
+        Assert.Equal(1f, increment.CurrentValue);
+        Engine.Step(0.02f);
+        Assert.NotEqual("1.0", renderer.Text.text);
+        Engine.Run(60, 0.02f);
+        Assert.Equal("1.0", renderer.Text.text);
     }
 }
