@@ -78,50 +78,37 @@ public class ComboTests : SceneTest
         Assert.Equal(1, damaged);
     }
 
-    /// <summary>A streamed scene holding a looping collectible keyed for sleep by the id; the scene graph wakes it.</summary>
-    static PhysicsCollectible MakeSleepingScene(SceneNode node, GUIDScriptableObject id)
-    {
-        var root = new GameObject("Scene");
-        root.SetActive(false);
-        Set(root.AddComponent<SceneGraphHierarchy>(), "Node", node);
-        var collectible = MakeZone<PhysicsCollectible>(0f, root.transform);
-        Set(collectible.gameObject.AddComponent<UniqueID>(), "_GUID", id);
-        Set(collectible, "Sleep", collectible.GetComponent<UniqueID>());
-        collectible.Loop = true;
-        collectible.ComboModifiers.Add(new ComboModifierInfo(5));
-        collectible.ComboModifiers.Add(new ComboModifierInfo(3));
-        root.SetActive(true);
-        Engine.Step(0.02f);
-        return collectible;
-    }
-
-    static void Unload(Component scene)
-    {
-        GameController.Instance.SceneGraphManager.UnregisterSceneRoot(scene.transform.root);
-        Object.Destroy(scene.transform.root.gameObject);
-        Engine.Step(0.02f);
-    }
-
     [Fact]
-    public void CollectibleKeepsItsIndexOverASleepUnlessTheComboWasRefreshedAndLoops()
+    public void CollectibleKeepsItsIndexOverItsScenesSleepUnlessTheComboWasRefreshedAndLoops()
     {
         var ball = MakeBall();
-        var node = ScriptableObject.CreateInstance<SceneNode>();
-        Set(node, "Scene", new SceneInfo("Assets/Levels/Cave.unity"));
-        var id = ScriptableObject.CreateInstance<GUIDScriptableObject>();
-
-        var collectible = MakeSleepingScene(node, id);
+        PhysicsCollectible collectible = null;
+        var world = MakeWorld("Caves");
+        var cave = MakeSceneNode("Cave", world, root =>
+        {
+            collectible = MakeZone<PhysicsCollectible>(0f, root);
+            var id = ScriptableObject.CreateInstance<GUIDScriptableObject>();
+            Set(id, "id", "CaveCollectible");
+            Set(collectible, "Sleep", collectible.gameObject.AddComponent<UniqueID>());
+            Set(collectible.GetComponent<UniqueID>(), "_GUID", id);
+            collectible.Loop = true;
+            collectible.ComboModifiers.Add(new ComboModifierInfo(5));
+            collectible.ComboModifiers.Add(new ComboModifierInfo(3));
+        });
+        var elsewhere = MakeSceneNode("Elsewhere", world);
+        StreamTo(cave);
         PassThrough(ball, collectible);
-        Unload(collectible);
-        collectible = MakeSleepingScene(node, id);
+
+        StreamTo(elsewhere);
+        StreamTo(cave);
         PassThrough(ball, collectible);
         Assert.Equal(8, Combo.CurrentResult.TotalPoints);
         PassThrough(ball, collectible);
         Assert.Equal(13, Combo.CurrentResult.TotalPoints);
 
-        Unload(collectible);
+        StreamTo(elsewhere);
         Combo.RefreshCombo();
-        collectible = MakeSleepingScene(node, id);
+        StreamTo(cave);
         PassThrough(ball, collectible);
         Assert.Equal(18, Combo.CurrentResult.TotalPoints);
     }
