@@ -63,7 +63,7 @@ public class ProceduralFlingAngle : MonoBehaviour, IAngle, GameInterfaceSource<I
 	void Start()
 	{
 		time = Time.time;
-		StartingAngleOffset = transform.rotation.z;
+		StartingAngleOffset = Mathf.Repeat(transform.rotation.z, 1.0f);
 	}
 	
 	void Awake()
