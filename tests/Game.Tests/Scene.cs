@@ -56,5 +56,16 @@ public abstract class SceneTest : IDisposable
         return type.GetField(field, Flags).GetValue(target);
     }
 
+    /// <summary>
+    /// The main camera from "Prefabs/MainCamera" and the player spawned from "Prefabs/PlayerBody" at the
+    /// position, as PlayerStateManager spawns it; the body declares itself the main player.
+    /// </summary>
+    protected static PlayerBehaviour SpawnPlayer(Vector3 position)
+    {
+        UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainCamera"));
+        var prefab = ((GameObject)Resources.Load("Prefabs/PlayerBody")).GetComponent<PlayerBehaviour>();
+        return (PlayerBehaviour)PlayerFactory.Spawn(prefab, new IPlayerSpawnInfo(position));
+    }
+
     const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 }
