@@ -9,10 +9,10 @@ public class PositionHandle : MonoBehaviour
     public void DestroyHandle()
     {
         // Unity's overloaded equality makes this false once the component is destroyed, so a
-        // repeated call does nothing. Disabled at once, so the manager stops counting it before the
-        // deferred destroy.
+        // repeated call does nothing.
         if (this != null)
         {
+            // Stops counting at once, so a lock released this frame no longer holds the player.
             enabled = false;
             UnityEngine.Object.Destroy(this);
         }
