@@ -16,6 +16,7 @@ public static class GamePrefabs
 	{
 		Resources.RegisterPrefab("Prefabs/MasterAudioBase", () => new GameObject("MasterAudioBase", typeof(MasterAudio)));
 		Resources.RegisterPrefab("Prefabs/MainCamera", MainCamera);
+		Resources.RegisterPrefab("Prefabs/GameController", () => new GameObject("GameController", typeof(GameController)));
 		Resources.RegisterPrefab("Prefabs/GameplayUI", () => new GameObject("GameplayUI", typeof(Canvas), typeof(HudHandleManager)));
 		Resources.RegisterPrefab("Prefabs/PlayerBody", PlayerBody);
 		Resources.RegisterPrefab("Prefabs/AlertBox", AlertBox);
