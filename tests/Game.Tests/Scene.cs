@@ -56,5 +56,66 @@ public abstract class SceneTest : IDisposable
         return type.GetField(field, Flags).GetValue(target);
     }
 
+    /// <summary>
+    /// Game data: a ScriptableObject registered under "Data/folder/name", where GameVarDatabase reads it. GameVarDatabase
+    /// reads it once, on the game's first use: register the data before that.
+    /// </summary>
+    protected static T Data<T>(string folder, string name) where T : ScriptableObject
+    {
+        var asset = ScriptableObject.CreateInstance<T>();
+        asset.name = name;
+        Resources.Register("Data/" + folder + "/" + name, asset);
+        return asset;
+    }
+
+    /// <summary>
+    /// A node of the scene graph in a world, and its scene, registered with the engine by the node's name: the
+    /// scene's root carries SceneGraphHierarchy for the node, and fill adds the scene's objects under it before they wake.
+    /// </summary>
+    protected static SceneNode Node(string name, WorldZone world, Action<Transform> fill = null)
+    {
+        var node = Data<SceneNode>("SceneGraph", name);
+        node.World = world;
+        Set(node, "Scene", new SceneInfo("Assets/Scenes/" + name + ".unity"));
+        Application.RegisterScene(name, () =>
+        {
+            var root = new GameObject(name);
+            root.SetActive(false);
+            Set(root.AddComponent<SceneGraphHierarchy>(), "Node", node);
+            if (fill != null) fill(root.transform);
+            root.SetActive(true);
+        });
+        return node;
+    }
+
+    /// <summary>A seamless edge of the scene graph, both ways.</summary>
+    protected static SceneEdge Edge(SceneNode from, SceneNode to)
+    {
+        var edge = Data<SceneEdge>("SceneGraph", from.name + "-" + to.name);
+        edge.From = from;
+        edge.To = to;
+        return edge;
+    }
+
+    /// <summary>A sleepable's UniqueID as a scene holds it: the scene's own GUID object, with a fixed id.</summary>
+    protected static UniqueID SleepId(string id, Transform parent)
+    {
+        var unique = Make<UniqueID>(id, parent);
+        var guid = ScriptableObject.CreateInstance<GUIDScriptableObject>();
+        Set(guid, "id", id);
+        Set(unique, "_GUID", guid);
+        return unique;
+    }
+
+    /// <summary>Makes node the current one and steps frames until the scene graph has loaded and woken what it wants.</summary>
+    protected static void Stream(SceneNode node)
+    {
+        var manager = GameController.Instance.SceneGraphManager;
+        manager.ActivateNode(node);
+        Engine.Step(0.02f);
+        Engine.RunUntil(() => !manager.Loading, 100, 0.02f);
+        Engine.Run(2, 0.02f);
+    }
+
     const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 }
