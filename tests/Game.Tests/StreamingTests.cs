@@ -1,0 +1,321 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Scene streaming, the start at the saved checkpoint, checkpoints, progress markers and the build's scene list.
+/// </summary>
+public class StreamingTests : SceneTest
+{
+    class Transitions : ISceneGraphTransitionDelegate
+    {
+        public List<SceneNode> Heard = new List<SceneNode>();
+        public void SceneNodeBecameActive(SceneNode node) { Heard.Add(node); }
+    }
+
+    /// <summary>A component with a field set before it wakes, as a scene builds it.</summary>
+    static T Wired<T>(string field, object value, Transform parent = null) where T : MonoBehaviour
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        go.transform.SetParent(parent, false);
+        var component = go.AddComponent<T>();
+        Set(component, field, value);
+        go.SetActive(true);
+        return component;
+    }
+
+    static List<IActionDispatcherContainer> ListenTo(IActionDispatcher dispatcher) => new List<IActionDispatcherContainer> { new IActionDispatcherContainer { Result = dispatcher } };
+
+    static PlayerBehaviour Body() => ((GameObject)Object.Instantiate(Resources.Load("Prefabs/PlayerBody"))).GetComponent<PlayerBehaviour>();
+
+    static WorldZone World(string name = "Park") => Data<WorldZone>("WorldZones", name);
+
+    static SceneGraphManager Manager => GameController.Instance.SceneGraphManager;
+
+    /// <summary>The nodes that have scene roots loaded.</summary>
+    static SceneNode[] Rooted(params SceneNode[] nodes) => nodes.Where(Manager.HasSceneRoots).ToArray();
+
+    [Fact]
+    public void ActivatingANodeStreamsItsNeighboursAndExtrasInAndTheRestOut()
+    {
+        SceneIsPresent present = null;
+        SceneNodeIsActiveDispatcher active = null;
+        var a = Node("A", World());
+        var b = Node("B", a.World, root => { present = Make<SceneIsPresent>("Present", root); active = Make<SceneNodeIsActiveDispatcher>("Active", root); });
+        var extra = Node("Extra", a.World);
+        var faded = Node("Faded", a.World);
+        var other = Node("Other", a.World);
+        Edge(a, b);
+        Edge(faded, a).FadeToBlack = true;
+        ((List<SceneNode>)Get(a, "AlsoMakePresent")).Add(extra);
+        var transitions = new Transitions();
+        Manager.TransitionDelegate = transitions;
+        Stream(other);
+
+        Manager.ActivateNode(a);
+        Engine.Step(0.02f);
+        Assert.True(Manager.Loading);
+        Assert.Empty(Rooted(other));
+        Stream(a);
+        Assert.Equal(new[] { a, b, extra }, Rooted(a, b, extra, faded, other));
+        Assert.True(present.NodePresent.IsEnabled);
+        Assert.False(active.IsEnabled);
+
+        Stream(b);
+        Assert.True(active.IsEnabled);
+        Assert.Equal(new[] { a, b }, Rooted(a, b, extra));
+        Assert.Equal(new[] { other, a, b }, transitions.Heard);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ASleepableGetsItsStateBackWhenItsUnloadedRootLoadsAgain()
+    {
+        var lamps = new List<BooleanDispatcher>();
+        ActionDispatcher flip = null;
+        var level = Node("Level", World(), root =>
+        {
+            flip = Make<ActionDispatcher>("Flip", root);
+            var toggle = Wired<ActionToggle>("ListenTo", ListenTo(flip), root);
+            toggle.ToToggle = Make<BooleanDispatcher>("Lamp", root);
+            Set(toggle, "Sleep", SleepId("lamp-toggle", root));
+            lamps.Add(toggle.ToToggle);
+        });
+        var elsewhere = Node("Elsewhere", level.World);
+        Stream(level);
+        flip.Dispatch(flip);
+        Assert.True(lamps[0].IsEnabled);
+
+        Stream(elsewhere);
+        Assert.False(lamps[0]);
+        Stream(level);
+        Assert.True(lamps[1].IsEnabled);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void LoadsCompletingOnTriggerWaitForATriggerComponent()
+    {
+        var a = Node("A", World());
+        var b = Node("B", a.World);
+        var other = Node("Other", a.World);
+        Edge(a, b);
+        Stream(other);
+        Manager.CompleteLoad = SceneGraphCompleteLoad.OnTrigger;
+        var action = Make<ActionDispatcher>();
+        Wired<TriggerSceneGraphLoadOnAction>("ListenTo", ListenTo(action));
+
+        Manager.ActivateNode(a);
+        Engine.Run(10, 0.02f);
+        Assert.True(Manager.Loading);
+        Assert.Equal(new[] { other }, Rooted(a, b, other));
+        action.Dispatch(action);
+        Engine.RunUntil(() => !Manager.Loading, 100, 0.02f);
+        Engine.Run(2, 0.02f);
+        Assert.Equal(new[] { a, b }, Rooted(a, b, other));
+
+        Manager.LoadStyle = SceneGraphLoadingStyle.Direct;
+        Manager.ActivateNode(other);
+        Engine.Run(10, 0.02f);
+        Assert.Empty(Rooted(other));
+        Make<TriggerSceneGraphLoadOnStart>();
+        Engine.Step(0.02f);
+        Assert.False(Manager.Loading);
+        Assert.Equal(new[] { other }, Rooted(a, b, other));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void DestroySceneOnActionUnloadsItsSceneOnAPositiveAction()
+    {
+        ActionDispatcher blast = null;
+        var level = Node("Level", World(), root =>
+        {
+            blast = Make<ActionDispatcher>("Blast", root);
+            Wired<DestroySceneOnAction>("ListenTo", ListenTo(blast), root);
+        });
+        Stream(level);
+        blast.Dispatch(blast, ActionDispatcherState.Default);
+        Engine.Run(2, 0.02f);
+        Assert.NotEmpty(Rooted(level));
+
+        blast.Dispatch(blast);
+        Engine.Run(3, 0.02f);
+        Assert.Empty(Rooted(level));
+        Assert.Null(GameObject.Find("Level"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void SpawnOnlyOnceKeepsItsObjectOnlyBeforeAnyTransitionAndNotAsASecondMainPlayer()
+    {
+        var main = Body();
+        var bonuses = new List<GameObject>();
+        GameObject copy = null;
+        var start = Node("Start", World(), root =>
+        {
+            bonuses.Add(Make<SpawnOnlyOnce>("Bonus", root).gameObject);
+            copy = Make<SpawnOnlyOnce>("Copy", root).gameObject;
+            copy.AddComponent<PlayerBehaviour>();
+        });
+        var other = Node("Other", start.World);
+        Application.LoadLevelAdditive("Start");
+        Engine.Step(0.02f);
+        Assert.True(bonuses[0]);
+        Assert.False(copy);
+        Assert.Same(main, GameController.Instance.PlayerStateManager.MainPlayer);
+
+        Stream(other);
+        Stream(start);
+        Assert.NotEmpty(Rooted(start));
+        Assert.False(bonuses[1]);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheInterimSceneStreamsTheSavedCheckpointsLevelBehindAFadeThenTheServiceChangesLevel()
+    {
+        var level = Node("Level", World());
+        var next = Node("Next", level.World);
+        Edge(level, next);
+        Data<LevelCheckPoint>("CheckPoints", "Saved").Level = level;
+        PlayerProfileManager.Instance.Current.UnlockCheckpoint("Saved");
+        Application.RegisterScene("IntermLevel", () => new GameObject("Interim").AddComponent<InteremSetting>());
+        var streaming = SuperInjector.AppContainer.Resolve<PinballLevelStreamingService>();
+        var load = streaming.PendingLoadForScene("IntermLevel");
+        Assert.False(load.CanLoadScene);
+        Assert.Equal(0f, load.PercentLoaded);
+        Assert.ThrowsAny<System.Exception>(() => load.TryChangeToLevelAsync());
+
+        Application.RegisterScene("LoadingScene", null);
+        Assert.Equal(1f, load.PercentLoaded);
+        load.TryChangeToLevelAsync();
+        Assert.True(Engine.RunUntil(() => GameObject.Find("Interim") != null, 10, 0.02f));
+        Engine.Step(0.02f);
+        Assert.True(Manager.Loading);
+        Assert.Equal("Saved", GameController.Instance.PlayerStateManager.GetSpawn().name);
+        var fade = Singleton<FadeManager>.Instance;
+        Assert.True(fade.GetComponent<LoadingHandle>().enabled);
+        Assert.True(Engine.RunUntil(() => GameObject.Find("Interim") == null, 100, 0.02f));
+        Engine.Run(2, 0.02f);
+        Assert.Null(fade.GetComponent<LoadingHandle>());
+        Assert.Equal(new[] { level, next }, Rooted(level, next));
+
+        streaming.PendingLoadForScene("Next").TryChangeToLevelAsync();
+        Engine.Run(10, 0.02f);
+        Assert.Equal(new[] { next }, Rooted(level, next));
+        Assert.True(Manager.IsPresent(next));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void PlayerStateManagerSpawnsTheMainPlayerDressedAsItsClassAndRespawnsIt()
+    {
+        var ball = Data<CharacterClass>("CharacterClasses", "Ball");
+        Data<CharacterClass>("CharacterClasses", "Cube");
+        foreach (var id in new[] { "Ball", "Cube" })
+            Resources.RegisterPrefab("Characters/PlayerBodyArt/" + id, () => new GameObject(id + "Art"));
+        var players = GameController.Instance.PlayerStateManager;
+        Set(players, "DefaultClass", ball);
+        var spawner = Make<Cannon>("Spawn");
+        spawner.transform.position = new Vector3(3f, 2f, 0f);
+
+        var first = spawner.SpawnPlayer(players);
+        Assert.Same(first, players.MainPlayer);
+        Assert.Equal(new Vector3(3f, 2f, 0f), first.Position);
+        Assert.Equal("Ball", first.gameObject.GetComponent<CharacterGameInterface>().Class.ID);
+        Assert.NotNull(first.gameObject.GetComponentInChildren<PlayerArtRoot>().transform.Find("BallArt(Clone)"));
+        Assert.False(players.TryDeclareMainPlayer(Body()));
+
+        players.RespawnCharacterAsClass(GameVarDatabase.CharacterClassForId("Cube"), spawner);
+        Engine.Step(0.02f);
+        Assert.True(first.HasBeenDestroyed);
+        Assert.NotNull(players.MainPlayer.gameObject.GetComponentInChildren<PlayerArtRoot>().transform.Find("CubeArt(Clone)"));
+        Assert.Equal("Cube", PlayerProfileManager.Instance.Current.GetCurrentClass());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void UnlockCheckpointUnlocksAFrameAfterItsActionForTheDispatcherUnderTheSource()
+    {
+        var checkpoint = Data<LevelCheckPoint>("CheckPoints", "Bridge");
+        checkpoint.CheckpointNumber = 3;
+        var sign = Make<LevelCheckpointSource>("Sign");
+        sign.Checkpoint = checkpoint;
+        var unlocked = Make<CheckpointUnlockedDispatcher>("Unlocked", sign.transform);
+        unlocked.DispatchMode = FlagDispatcherMode.FreshlyUnlocked;
+        var number = Make<CheckpointNumberLocalizationSource>("Number", sign.transform);
+        var reach = Make<ActionDispatcher>("Reach");
+        Wired<UnlockCheckpoint>("ListenTo", ListenTo(reach)).Checkpoint = checkpoint;
+        Engine.Step(0.02f);
+        Assert.Equal("3", number.String);
+
+        reach.Dispatch(reach);
+        Assert.False(PlayerProfileManager.Instance.Current.CheckCheckpoint("Bridge"));
+        Engine.Step(0.02f);
+        Assert.Same(checkpoint, PlayerProfileManager.Instance.Current.GetCheckpoint());
+        Assert.False(unlocked.IsEnabled);
+        Engine.Step(0.02f);
+        Assert.True(unlocked.IsEnabled);
+    }
+
+    [Fact]
+    public void MarkerDispatchersFollowTheProfilesFlagAsTheirNamesSay()
+    {
+        var marker = Data<GameProgressMarker>("GameProgressMarkers", "Gate");
+        marker.World = World();
+        IBooleanDispatcher[] Dispatchers() => new IBooleanDispatcher[] { Wired<MarkerAlreadyUnlockedBooleanDispatcher>("Marker", marker),
+            Wired<MarkerFreshlyUnlockedBooleanDispatcher>("Marker", marker), Wired<MarkerIsUnlockedBooleanDispatcher>("Marker", marker) };
+        var before = Dispatchers();
+        Engine.Step(0.02f);
+        PlayerProfileManager.Instance.Current.UnlockProgressMarker("Gate");
+        var after = Dispatchers();
+        Engine.Run(2, 0.02f);
+        Assert.Equal(new[] { false, true, true }, before.Select(d => d.IsEnabled));
+        Assert.Equal(new[] { true, false, true }, after.Select(d => d.IsEnabled));
+    }
+
+    [Fact]
+    public void PlayAsksForTheIntroUntilSetIntroCompletionMarksItCompleteAFrameAfterItsAction()
+    {
+        var play = Make<TitleScreenPlay>();
+        int complete = 0, incomplete = 0;
+        play.ClickedWhenIntroComplete.AddListener(() => complete++);
+        play.ClickedWhenIntroIncomplete.AddListener(() => incomplete++);
+        var end = Make<ActionDispatcher>("IntroEnd");
+        Wired<SetIntroCompletion>("ListenTo", ListenTo(end));
+
+        play.Click();
+        end.Dispatch(end);
+        play.Click();
+        Engine.Step(0.02f);
+        play.Click();
+        Assert.Equal(1, complete);
+        Assert.Equal(2, incomplete);
+    }
+
+    [Fact]
+    public void TheBuildListsItsScenesInOrderWithoutRepeats()
+    {
+        var worlds = new[] { "Intro", "Free", "Paid", "Soon" }.Select(name => World(name)).ToArray();
+        worlds[0].Availability = worlds[1].Availability = WorldZoneAvailability.AlwaysAvailable;
+        worlds[2].Availability = WorldZoneAvailability.AvailableOnlyByPurchase;
+        worlds[3].Availability = WorldZoneAvailability.ComingSoon;
+        worlds[1].StreamingPriority = 2;
+        worlds[2].StreamingPriority = 1;
+        var checkpoints = worlds.Select(world => Data<LevelCheckPoint>("CheckPoints", world.name)).ToArray();
+        foreach (var checkpoint in checkpoints) checkpoint.Level = Node(checkpoint.name + "1", worlds.First(w => w.name == checkpoint.name));
+        Edge(checkpoints[0].Level, Node("Intro2", worlds[0])).FadeToBlack = true;
+        GameScreen Screen(string path) { var screen = ScriptableObject.CreateInstance<GameScreen>(); Set(screen, "Scene", new SceneInfo(path)); return screen; }
+        var build = ScriptableObject.CreateInstance<PinballBuildScenes>();
+        Set(build, "InitialScenes", new[] { Screen("Assets/Title.unity") });
+        Set(build, "IntroCheckpoints", new[] { checkpoints[0] });
+        Set(build, "AfterIntroScenes", new[] { Screen("Assets/Map.unity"), Screen("Assets/Title.unity") });
+
+        Assert.Equal(new[] { "Assets/Title.unity", PinballBuildScenes.LOAD_CHECKPOINT_SCENE.AssetPath, PinballBuildScenes.EMPTY_SCENE.AssetPath,
+            "Assets/Scenes/Intro1.unity", "Assets/Scenes/Intro2.unity", "Assets/Map.unity", "Assets/Scenes/Paid1.unity", "Assets/Scenes/Free1.unity" },
+            build.GetBuildScenes(new PinballBuildConfigurator(PinballBuildTarget.Other, true, false)));
+    }
+}
