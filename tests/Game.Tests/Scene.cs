@@ -23,6 +23,8 @@ public abstract class SceneTest : IDisposable
         SetStatic(typeof(PlayerProfileManager), "instance", null);
         SetStatic(typeof(GameVarDatabase), "_manifest", null);
         SetStatic(typeof(OnePF.OpenIAB), "payNextPurchase", false);
+        SetStatic(typeof(OnePF.OpenIAB), "failNextPurchase", null);
+        SetStatic(typeof(GoogleMobileAds.Common.InterstitialClient), "adForNextLoad", false);
     }
 
     protected static void SetStatic(System.Type type, string field, object value)
@@ -56,65 +58,44 @@ public abstract class SceneTest : IDisposable
         return type.GetField(field, Flags).GetValue(target);
     }
 
-    /// <summary>
-    /// Game data: a ScriptableObject registered under "Data/folder/name", where GameVarDatabase reads it. GameVarDatabase
-    /// reads it once, on the game's first use: register the data before that.
-    /// </summary>
-    protected static T Data<T>(string folder, string name) where T : ScriptableObject
+    /// <summary>A world zone under "Data/WorldZones/id".</summary>
+    protected static WorldZone MakeWorld(string id)
     {
-        var asset = ScriptableObject.CreateInstance<T>();
-        asset.name = name;
-        Resources.Register("Data/" + folder + "/" + name, asset);
-        return asset;
+        var world = ScriptableObject.CreateInstance<WorldZone>();
+        world.name = id;
+        Resources.Register("Data/WorldZones/" + id, world);
+        return world;
     }
 
     /// <summary>
-    /// A node of the scene graph in a world, and its scene, registered with the engine by the node's name: the
-    /// scene's root carries SceneGraphHierarchy for the node, and fill adds the scene's objects under it before they wake.
+    /// A streamed scene of the world: a SceneNode under "Data/SceneGraph/name" and the scene of that name, which
+    /// builds one root carrying the node's SceneGraphHierarchy and whatever build puts under it; the root wakes
+    /// once built, as a scene's objects do.
     /// </summary>
-    protected static SceneNode Node(string name, WorldZone world, Action<Transform> fill = null)
+    protected static SceneNode MakeSceneNode(string name, WorldZone world, Action<Transform> build = null)
     {
-        var node = Data<SceneNode>("SceneGraph", name);
+        var node = ScriptableObject.CreateInstance<SceneNode>();
+        node.name = name;
         node.World = world;
-        Set(node, "Scene", new SceneInfo("Assets/Scenes/" + name + ".unity"));
+        Set(node, "Scene", new SceneInfo("Assets/Levels/" + name + ".unity"));
+        Resources.Register("Data/SceneGraph/" + name, node);
         Application.RegisterScene(name, () =>
         {
             var root = new GameObject(name);
             root.SetActive(false);
             Set(root.AddComponent<SceneGraphHierarchy>(), "Node", node);
-            if (fill != null) fill(root.transform);
+            if (build != null) build(root.transform);
             root.SetActive(true);
         });
         return node;
     }
 
-    /// <summary>A seamless edge of the scene graph, both ways.</summary>
-    protected static SceneEdge Edge(SceneNode from, SceneNode to)
+    /// <summary>Makes the node current in the scene graph and runs frames until it is loaded and awake.</summary>
+    protected static void StreamTo(SceneNode node)
     {
-        var edge = Data<SceneEdge>("SceneGraph", from.name + "-" + to.name);
-        edge.From = from;
-        edge.To = to;
-        return edge;
-    }
-
-    /// <summary>A sleepable's UniqueID as a scene holds it: the scene's own GUID object, with a fixed id.</summary>
-    protected static UniqueID SleepId(string id, Transform parent)
-    {
-        var unique = Make<UniqueID>(id, parent);
-        var guid = ScriptableObject.CreateInstance<GUIDScriptableObject>();
-        Set(guid, "id", id);
-        Set(unique, "_GUID", guid);
-        return unique;
-    }
-
-    /// <summary>Makes node the current one and steps frames until the scene graph has loaded and woken what it wants.</summary>
-    protected static void Stream(SceneNode node)
-    {
-        var manager = GameController.Instance.SceneGraphManager;
-        manager.ActivateNode(node);
-        Engine.Step(0.02f);
-        Engine.RunUntil(() => !manager.Loading, 100, 0.02f);
-        Engine.Run(2, 0.02f);
+        var graph = GameController.Instance.SceneGraphManager;
+        graph.ActivateNode(node);
+        Assert.True(Engine.RunUntil(() => graph.IsPresent(node)));
     }
 
     const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;

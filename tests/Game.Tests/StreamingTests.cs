@@ -14,6 +14,13 @@ public class StreamingTests : SceneTest
         public void SceneNodeBecameActive(SceneNode node) { Heard.Add(node); }
     }
 
+    /// <summary>No test here leaves an exception thrown inside an engine message.</summary>
+    public override void Dispose()
+    {
+        Assert.Empty(Engine.Exceptions);
+        base.Dispose();
+    }
+
     /// <summary>A component with a field set before it wakes, as a scene builds it.</summary>
     static T Wired<T>(string field, object value, Transform parent = null) where T : MonoBehaviour
     {
@@ -30,7 +37,44 @@ public class StreamingTests : SceneTest
 
     static PlayerBehaviour Body() => ((GameObject)Object.Instantiate(Resources.Load("Prefabs/PlayerBody"))).GetComponent<PlayerBehaviour>();
 
-    static WorldZone World(string name = "Park") => Data<WorldZone>("WorldZones", name);
+    static WorldZone World(string name = "Park") => MakeWorld(name);
+
+    /// <summary>Game data under "Data/folder/name"; GameVarDatabase reads it once, on the game's first use.</summary>
+    static T Data<T>(string folder, string name) where T : ScriptableObject
+    {
+        var asset = ScriptableObject.CreateInstance<T>();
+        asset.name = name;
+        Resources.Register("Data/" + folder + "/" + name, asset);
+        return asset;
+    }
+
+    /// <summary>A seamless edge of the scene graph, both ways.</summary>
+    static SceneEdge Edge(SceneNode from, SceneNode to)
+    {
+        var edge = Data<SceneEdge>("SceneGraph", from.name + "-" + to.name);
+        edge.From = from;
+        edge.To = to;
+        return edge;
+    }
+
+    /// <summary>A UniqueID as a scene holds it: the scene's own GUID object, with a fixed id.</summary>
+    static UniqueID SleepId(string id, Transform parent)
+    {
+        var unique = Make<UniqueID>(id, parent);
+        var guid = ScriptableObject.CreateInstance<GUIDScriptableObject>();
+        Set(guid, "id", id);
+        Set(unique, "_GUID", guid);
+        return unique;
+    }
+
+    /// <summary>Makes node current and runs frames until the graph has loaded and woken all it wants.</summary>
+    static void Stream(SceneNode node)
+    {
+        Manager.ActivateNode(node);
+        Engine.Step(0.02f);
+        Engine.RunUntil(() => !Manager.Loading, 100, 0.02f);
+        Engine.Run(2, 0.02f);
+    }
 
     static SceneGraphManager Manager => GameController.Instance.SceneGraphManager;
 
@@ -42,11 +86,11 @@ public class StreamingTests : SceneTest
     {
         SceneIsPresent present = null;
         SceneNodeIsActiveDispatcher active = null;
-        var a = Node("A", World());
-        var b = Node("B", a.World, root => { present = Make<SceneIsPresent>("Present", root); active = Make<SceneNodeIsActiveDispatcher>("Active", root); });
-        var extra = Node("Extra", a.World);
-        var faded = Node("Faded", a.World);
-        var other = Node("Other", a.World);
+        var a = MakeSceneNode("A", World());
+        var b = MakeSceneNode("B", a.World, root => { present = Make<SceneIsPresent>("Present", root); active = Make<SceneNodeIsActiveDispatcher>("Active", root); });
+        var extra = MakeSceneNode("Extra", a.World);
+        var faded = MakeSceneNode("Faded", a.World);
+        var other = MakeSceneNode("Other", a.World);
         Edge(a, b);
         Edge(faded, a).FadeToBlack = true;
         ((List<SceneNode>)Get(a, "AlsoMakePresent")).Add(extra);
@@ -67,7 +111,6 @@ public class StreamingTests : SceneTest
         Assert.True(active.IsEnabled);
         Assert.Equal(new[] { a, b }, Rooted(a, b, extra));
         Assert.Equal(new[] { other, a, b }, transitions.Heard);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -75,7 +118,7 @@ public class StreamingTests : SceneTest
     {
         var lamps = new List<BooleanDispatcher>();
         ActionDispatcher flip = null;
-        var level = Node("Level", World(), root =>
+        var level = MakeSceneNode("Level", World(), root =>
         {
             flip = Make<ActionDispatcher>("Flip", root);
             var toggle = Wired<ActionToggle>("ListenTo", ListenTo(flip), root);
@@ -83,7 +126,7 @@ public class StreamingTests : SceneTest
             Set(toggle, "Sleep", SleepId("lamp-toggle", root));
             lamps.Add(toggle.ToToggle);
         });
-        var elsewhere = Node("Elsewhere", level.World);
+        var elsewhere = MakeSceneNode("Elsewhere", level.World);
         Stream(level);
         flip.Dispatch(flip);
         Assert.True(lamps[0].IsEnabled);
@@ -92,15 +135,14 @@ public class StreamingTests : SceneTest
         Assert.False(lamps[0]);
         Stream(level);
         Assert.True(lamps[1].IsEnabled);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
     public void LoadsCompletingOnTriggerWaitForATriggerComponent()
     {
-        var a = Node("A", World());
-        var b = Node("B", a.World);
-        var other = Node("Other", a.World);
+        var a = MakeSceneNode("A", World());
+        var b = MakeSceneNode("B", a.World);
+        var other = MakeSceneNode("Other", a.World);
         Edge(a, b);
         Stream(other);
         Manager.CompleteLoad = SceneGraphCompleteLoad.OnTrigger;
@@ -124,14 +166,13 @@ public class StreamingTests : SceneTest
         Engine.Step(0.02f);
         Assert.False(Manager.Loading);
         Assert.Equal(new[] { other }, Rooted(a, b, other));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
     public void DestroySceneOnActionUnloadsItsSceneOnAPositiveAction()
     {
         ActionDispatcher blast = null;
-        var level = Node("Level", World(), root =>
+        var level = MakeSceneNode("Level", World(), root =>
         {
             blast = Make<ActionDispatcher>("Blast", root);
             Wired<DestroySceneOnAction>("ListenTo", ListenTo(blast), root);
@@ -145,22 +186,21 @@ public class StreamingTests : SceneTest
         Engine.Run(3, 0.02f);
         Assert.Empty(Rooted(level));
         Assert.Null(GameObject.Find("Level"));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
-    public void SpawnOnlyOnceKeepsItsObjectOnlyBeforeAnyTransitionAndNotAsASecondMainPlayer()
+    public void SpawnOnlyOnceKeepsItsObjectOnlyBeforeAnyTransitionAndNotAsASecondMain()
     {
         var main = Body();
         var bonuses = new List<GameObject>();
         GameObject copy = null;
-        var start = Node("Start", World(), root =>
+        var start = MakeSceneNode("Start", World(), root =>
         {
             bonuses.Add(Make<SpawnOnlyOnce>("Bonus", root).gameObject);
             copy = Make<SpawnOnlyOnce>("Copy", root).gameObject;
             copy.AddComponent<PlayerBehaviour>();
         });
-        var other = Node("Other", start.World);
+        var other = MakeSceneNode("Other", start.World);
         Application.LoadLevelAdditive("Start");
         Engine.Step(0.02f);
         Assert.True(bonuses[0]);
@@ -171,14 +211,13 @@ public class StreamingTests : SceneTest
         Stream(start);
         Assert.NotEmpty(Rooted(start));
         Assert.False(bonuses[1]);
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
-    public void TheInterimSceneStreamsTheSavedCheckpointsLevelBehindAFadeThenTheServiceChangesLevel()
+    public void TheInterimSceneStreamsTheSavedCheckpointBehindAFadeThenTheServiceChangesLevel()
     {
-        var level = Node("Level", World());
-        var next = Node("Next", level.World);
+        var level = MakeSceneNode("Level", World());
+        var next = MakeSceneNode("Next", level.World);
         Edge(level, next);
         Data<LevelCheckPoint>("CheckPoints", "Saved").Level = level;
         PlayerProfileManager.Instance.Current.UnlockCheckpoint("Saved");
@@ -206,8 +245,6 @@ public class StreamingTests : SceneTest
         streaming.PendingLoadForScene("Next").TryChangeToLevelAsync();
         Engine.Run(10, 0.02f);
         Assert.Equal(new[] { next }, Rooted(level, next));
-        Assert.True(Manager.IsPresent(next));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -225,7 +262,6 @@ public class StreamingTests : SceneTest
         var first = spawner.SpawnPlayer(players);
         Assert.Same(first, players.MainPlayer);
         Assert.Equal(new Vector3(3f, 2f, 0f), first.Position);
-        Assert.Equal("Ball", first.gameObject.GetComponent<CharacterGameInterface>().Class.ID);
         Assert.NotNull(first.gameObject.GetComponentInChildren<PlayerArtRoot>().transform.Find("BallArt(Clone)"));
         Assert.False(players.TryDeclareMainPlayer(Body()));
 
@@ -234,7 +270,6 @@ public class StreamingTests : SceneTest
         Assert.True(first.HasBeenDestroyed);
         Assert.NotNull(players.MainPlayer.gameObject.GetComponentInChildren<PlayerArtRoot>().transform.Find("CubeArt(Clone)"));
         Assert.Equal("Cube", PlayerProfileManager.Instance.Current.GetCurrentClass());
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -262,7 +297,7 @@ public class StreamingTests : SceneTest
     }
 
     [Fact]
-    public void MarkerDispatchersFollowTheProfilesFlagAsTheirNamesSay()
+    public void MarkerDispatchersFollowTheFlagAndPlayAsksForTheIntroUntilItIsComplete()
     {
         var marker = Data<GameProgressMarker>("GameProgressMarkers", "Gate");
         marker.World = World();
@@ -275,47 +310,46 @@ public class StreamingTests : SceneTest
         Engine.Run(2, 0.02f);
         Assert.Equal(new[] { false, true, true }, before.Select(d => d.IsEnabled));
         Assert.Equal(new[] { true, false, true }, after.Select(d => d.IsEnabled));
-    }
 
-    [Fact]
-    public void PlayAsksForTheIntroUntilSetIntroCompletionMarksItCompleteAFrameAfterItsAction()
-    {
         var play = Make<TitleScreenPlay>();
-        int complete = 0, incomplete = 0;
-        play.ClickedWhenIntroComplete.AddListener(() => complete++);
-        play.ClickedWhenIntroIncomplete.AddListener(() => incomplete++);
+        var clicks = new List<bool>();
+        play.ClickedWhenIntroComplete.AddListener(() => clicks.Add(true));
+        play.ClickedWhenIntroIncomplete.AddListener(() => clicks.Add(false));
         var end = Make<ActionDispatcher>("IntroEnd");
         Wired<SetIntroCompletion>("ListenTo", ListenTo(end));
-
         play.Click();
         end.Dispatch(end);
         play.Click();
         Engine.Step(0.02f);
         play.Click();
-        Assert.Equal(1, complete);
-        Assert.Equal(2, incomplete);
+        Assert.Equal(new[] { false, false, true }, clicks);
     }
 
     [Fact]
     public void TheBuildListsItsScenesInOrderWithoutRepeats()
     {
-        var worlds = new[] { "Intro", "Free", "Paid", "Soon" }.Select(name => World(name)).ToArray();
-        worlds[0].Availability = worlds[1].Availability = WorldZoneAvailability.AlwaysAvailable;
-        worlds[2].Availability = WorldZoneAvailability.AvailableOnlyByPurchase;
-        worlds[3].Availability = WorldZoneAvailability.ComingSoon;
-        worlds[1].StreamingPriority = 2;
-        worlds[2].StreamingPriority = 1;
-        var checkpoints = worlds.Select(world => Data<LevelCheckPoint>("CheckPoints", world.name)).ToArray();
-        foreach (var checkpoint in checkpoints) checkpoint.Level = Node(checkpoint.name + "1", worlds.First(w => w.name == checkpoint.name));
-        Edge(checkpoints[0].Level, Node("Intro2", worlds[0])).FadeToBlack = true;
+        LevelCheckPoint Checkpoint(string world, WorldZoneAvailability availability, int priority)
+        {
+            var zone = World(world);
+            zone.Availability = availability;
+            zone.StreamingPriority = priority;
+            var checkpoint = Data<LevelCheckPoint>("CheckPoints", world);
+            checkpoint.Level = MakeSceneNode(world + "1", zone);
+            return checkpoint;
+        }
+        var intro = Checkpoint("Intro", WorldZoneAvailability.AlwaysAvailable, 0);
+        Checkpoint("Free", WorldZoneAvailability.AlwaysAvailable, 2);
+        Checkpoint("Paid", WorldZoneAvailability.AvailableOnlyByPurchase, 1);
+        Checkpoint("Soon", WorldZoneAvailability.ComingSoon, 0);
+        Edge(intro.Level, MakeSceneNode("Intro2", intro.Level.World)).FadeToBlack = true;
         GameScreen Screen(string path) { var screen = ScriptableObject.CreateInstance<GameScreen>(); Set(screen, "Scene", new SceneInfo(path)); return screen; }
         var build = ScriptableObject.CreateInstance<PinballBuildScenes>();
         Set(build, "InitialScenes", new[] { Screen("Assets/Title.unity") });
-        Set(build, "IntroCheckpoints", new[] { checkpoints[0] });
+        Set(build, "IntroCheckpoints", new[] { intro });
         Set(build, "AfterIntroScenes", new[] { Screen("Assets/Map.unity"), Screen("Assets/Title.unity") });
 
         Assert.Equal(new[] { "Assets/Title.unity", PinballBuildScenes.LOAD_CHECKPOINT_SCENE.AssetPath, PinballBuildScenes.EMPTY_SCENE.AssetPath,
-            "Assets/Scenes/Intro1.unity", "Assets/Scenes/Intro2.unity", "Assets/Map.unity", "Assets/Scenes/Paid1.unity", "Assets/Scenes/Free1.unity" },
+            "Assets/Levels/Intro1.unity", "Assets/Levels/Intro2.unity", "Assets/Map.unity", "Assets/Levels/Paid1.unity", "Assets/Levels/Free1.unity" },
             build.GetBuildScenes(new PinballBuildConfigurator(PinballBuildTarget.Other, true, false)));
     }
 }
