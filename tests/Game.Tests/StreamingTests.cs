@@ -35,8 +35,6 @@ public class StreamingTests : SceneTest
 
     static List<IActionDispatcherContainer> ListenTo(IActionDispatcher dispatcher) => new List<IActionDispatcherContainer> { new IActionDispatcherContainer { Result = dispatcher } };
 
-    static PlayerBehaviour Body() => ((GameObject)Object.Instantiate(Resources.Load("Prefabs/PlayerBody"))).GetComponent<PlayerBehaviour>();
-
     static WorldZone World(string name = "Park") => MakeWorld(name);
 
     /// <summary>Game data under "Data/folder/name"; GameVarDatabase reads it once, on the game's first use.</summary>
@@ -191,7 +189,7 @@ public class StreamingTests : SceneTest
     [Fact]
     public void SpawnOnlyOnceKeepsItsObjectOnlyBeforeAnyTransitionAndNotAsASecondMain()
     {
-        var main = Body();
+        var main = SpawnPlayer(Vector3.zero);
         var bonuses = new List<GameObject>();
         GameObject copy = null;
         var start = MakeSceneNode("Start", World(), root =>
@@ -263,7 +261,7 @@ public class StreamingTests : SceneTest
         Assert.Same(first, players.MainPlayer);
         Assert.Equal(new Vector3(3f, 2f, 0f), first.Position);
         Assert.NotNull(first.gameObject.GetComponentInChildren<PlayerArtRoot>().transform.Find("BallArt(Clone)"));
-        Assert.False(players.TryDeclareMainPlayer(Body()));
+        Assert.False(players.TryDeclareMainPlayer(SpawnPlayer(Vector3.zero)));
 
         players.RespawnCharacterAsClass(GameVarDatabase.CharacterClassForId("Cube"), spawner);
         Engine.Step(0.02f);
