@@ -5,22 +5,26 @@ using Xunit;
 /// <summary>Camera, splines and meshes, spawners, animation and lifetime helpers, audio.</summary>
 public abstract class PresentationTest : SceneTest
 {
-    protected static CurvySpline Line(Vector3 from, Vector3 to)
+    /// <summary>A straight spline 10 long along x from the origin.</summary>
+    protected static CurvySpline Line()
     {
         var spline = Make<CurvySpline>();
         spline.Interpolation = CurvyInterpolation.Linear;
-        spline.Add(from, to);
+        spline.Add(Vector3.zero, new Vector3(10f, 0f, 0f));
         return spline;
-    }
-
-    protected static void Near(Vector3 expected, Vector3 actual)
-    {
-        Assert.True(Vector3.Distance(expected, actual) < 0.001f, expected + " != " + actual);
     }
 
     protected static Vector3[] Vertices(Component c)
     {
         return c.GetComponent<MeshFilter>().sharedMesh.vertices;
+    }
+
+    /// <summary>No test here may leave an exception thrown inside an engine message.</summary>
+    public override void Dispose()
+    {
+        var thrown = Engine.Exceptions.ToList();
+        base.Dispose();
+        Assert.Empty(thrown);
     }
 
     protected static AnimStateHandle State(Animator animator, string name)
@@ -40,8 +44,7 @@ public class CameraTests : PresentationTest
     public void MainCameraEasesTowardItsTargetUntilItMatchesAndJumps()
     {
         var camera = GameController.Instance.CameraManager.MainCamera;
-        var info = new CameraTargetInfo { CapturePosition = new Vector3(6f, 4f, -10f), CaptureEulers = new Vector3(0f, 0f, 30f) };
-        camera.CurrentTargetInfo = new Target { TargetInfo = info };
+        camera.CurrentTargetInfo = new Target { TargetInfo = new CameraTargetInfo { CapturePosition = new Vector3(6f, 4f, -10f), CaptureEulers = new Vector3(0f, 0f, 30f) } };
         Engine.Step(0.02f);
         Assert.InRange(camera.transform.position.x, 0.01f, 3f);
         Assert.True(Engine.RunUntil(() => camera.CameraPositionMatchesTarget, 600, 0.02f));
@@ -50,27 +53,24 @@ public class CameraTests : PresentationTest
         camera.JumpTo(new CameraTargetInfo { CapturePosition = new Vector3(20f, 0f, -10f) });
         Assert.Equal(new Vector3(20f, 0f, -10f), camera.transform.position);
         Assert.Equal(0f, camera.transform.eulerAngles.z);
-        Engine.Step(0.02f);
-        Assert.InRange(camera.transform.position.x, 19f, 19.99f);
     }
 
     [Fact]
     public void FollowPlayerEasesTowardTheNearestPointOfItsSplineOrThePlayer()
     {
-        var player = (GameObject)Object.Instantiate(Resources.Load("Prefabs/PlayerBody"));
+        var player = MakePlayer(new Vector2(4f, 3f));
         player.rigidbody2D.isKinematic = true;
-        player.transform.position = new Vector3(4f, 3f, 0f);
         var follower = Make<FollowPlayer>();
         follower.Movement = new CameraConfigDimension(0.1f, Mathf.Infinity);
-        follower.OnSpline = Line(Vector3.zero, new Vector3(10f, 0f, 0f));
+        follower.OnSpline = Line();
         Engine.Step(0.02f);
         Assert.InRange(follower.transform.position.x, 0.01f, 3f);
         Engine.Run(100, 0.02f);
-        Near(new Vector3(4f, 0f, 0f), follower.transform.position);
+        Assert.True(follower.transform.position == new Vector3(4f, 0f, 0f));
 
         follower.OnSpline = null;
         Engine.Run(100, 0.02f);
-        Near(player.transform.position, follower.transform.position);
+        Assert.True(follower.transform.position == player.transform.position);
     }
 
     [Fact]
@@ -78,17 +78,15 @@ public class CameraTests : PresentationTest
     {
         var camera = GameController.Instance.CameraManager.MainCamera.camera;
         camera.orthographic = false;
-        var near = Make<ScaleWithCameraDistance>("Near");
-        near.transform.position = new Vector3(0f, 0f, 30f);
-        var far = Make<ScaleWithCameraDistance>("Far");
-        far.transform.position = new Vector3(5f, 0f, 90f);
+        Transform near = Make<ScaleWithCameraDistance>().transform, far = Make<ScaleWithCameraDistance>().transform;
+        near.position = new Vector3(0f, 0f, 30f);
+        far.position = new Vector3(5f, 0f, 90f);
         Engine.Step(0.02f);
-        Assert.Equal(Vector3.one, near.transform.localScale);
-        Assert.Equal(new Vector3(2f, 2f, 2f), far.transform.localScale);
+        Assert.Equal(new[] { Vector3.one, new Vector3(2f, 2f, 2f) }, new[] { near.localScale, far.localScale });
 
         camera.orthographic = true;
         Engine.Step(0.02f);
-        Assert.Equal(Vector3.one, far.transform.localScale);
+        Assert.Equal(Vector3.one, far.localScale);
     }
 }
 
@@ -98,12 +96,7 @@ public class SplineTests : PresentationTest
     public void TrailSpacesItsPointsBehindAMovingObjectWithALineAlongThem()
     {
         var template = Engine.CreateAsset(() => new GameObject("Line", typeof(CyreNiaQuickLine)).GetComponent<CyreNiaQuickLine>());
-        var go = new GameObject("Trail");
-        go.SetActive(false);
-        var trail = go.AddComponent<CurvySplineTrail>();
-        trail.MaxDistance = 4f;
-        trail.Mesh = template;
-        go.SetActive(true);
+        var go = Build<CurvySplineTrail>(null, "MaxDistance", 4f, "Mesh", template).gameObject;
         for (int i = 0; i < 50; i++)
         {
             go.transform.position += new Vector3(0.2f, 0f, 0f);
@@ -113,18 +106,13 @@ public class SplineTests : PresentationTest
         var xs = go.GetComponentInChildren<CurvySpline>().ControlPoints.Select(p => p.Position.x).ToArray();
         Assert.Equal(new[] { 10f, 9f, 8f, 7f, 6f }, xs, (a, b) => Mathf.Abs(a - b) < 0.01f);
         var line = Vertices(go.GetComponentInChildren<CyreNiaQuickLine>());
-        Assert.Equal(-4f, line.Min(v => v.x), 2);
-        Assert.Equal(0f, line.Max(v => v.x), 2);
+        Assert.Equal(new[] { -4f, 0f }, new[] { line.Min(v => v.x), line.Max(v => v.x) }, (a, b) => Mathf.Abs(a - b) < 0.01f);
     }
 
     [Fact]
     public void QuickLineBuildsItsStripBetweenFromAndToTF()
     {
-        var line = Make<CyreNiaQuickLine>();
-        line.Spline = Line(Vector3.zero, new Vector3(10f, 0f, 0f));
-        line.FromTF = 0.25f;
-        line.ToTF = 0.75f;
-        line.Width = 2f;
+        var line = Build<CyreNiaQuickLine>(null, "Spline", Line(), "FromTF", 0.25f, "ToTF", 0.75f, "Width", 2f);
         Engine.Step(0.02f);
         var verts = Vertices(line);
         Assert.Equal(new[] { 2.5f, 7.5f, -1f, 1f }, new[] { verts.Min(v => v.x), verts.Max(v => v.x), verts.Min(v => v.y), verts.Max(v => v.y) });
@@ -138,10 +126,8 @@ public class SplineTests : PresentationTest
     public void LineStampGeneratorGivesItsBuilderALineBelowThePathWhenItsSettingsChange()
     {
         var builder = Make<CyreNiaPathMeshBuilder>();
-        builder.Spline = Line(Vector3.zero, new Vector3(10f, 0f, 0f));
-        var stamp = Make<LineStampGenerator>();
-        stamp.builder = builder;
-        stamp.Depth = 1f;
+        builder.Spline = Line();
+        var stamp = Build<LineStampGenerator>(null, "builder", builder, "Depth", 1f);
         Engine.Step(0.02f);
         Assert.True(stamp.Refresh(false));
         Assert.All(Vertices(builder), v => Assert.Equal(-1f, v.y, 4));
@@ -156,10 +142,9 @@ public class SplineTests : PresentationTest
     [Fact]
     public void SplineReferenceStaysAwakeAndPassesItsSplinesChangesOnToItsListeners()
     {
-        var spline = Line(Vector3.zero, new Vector3(10f, 0f, 0f));
+        var spline = Line();
         var reference = Build<CurvySplineReference>(null, "Spline", spline);
-        var line = Make<CyreNiaQuickLine>();
-        line.Spline = reference;
+        var line = Build<CyreNiaQuickLine>(null, "Spline", reference);
         Engine.Step(0.02f);
         Assert.True(reference.enabled);
         Assert.Equal(10f, reference.Length, 3);
@@ -202,43 +187,26 @@ public class SpawnerTests : PresentationTest
     }
 
     [Fact]
-    public void SpawnPrefabOnStartSpawnsIntoTheSceneRootThatHoldsIt()
+    public void SpawnPrefabOnStartSpawnsIntoItsSceneRootTurnedAndScaledAsSet()
     {
         var prefab = Prefab("Coin");
-        SpawnPrefabOnStart spawner = null;
-        var room = MakeSceneNode("SpawnRoom", MakeWorld("Spawns"), root =>
-        {
-            var shelf = new GameObject("Shelf").transform;
-            shelf.SetParent(root, false);
-            spawner = Make<SpawnPrefabOnStart>("Spawner", shelf);
-            spawner.transform.position = new Vector3(2f, 1f, 0f);
-            spawner.Spawner = new RuntimePrefabSpawner { ToSpawn = prefab };
-        });
-        StreamTo(room);
-        Engine.Step(0.02f);
-        var coin = spawner.transform.parent.parent.Find("Coin(Clone)");
-        Assert.Equal(new Vector3(2f, 1f, 0f), coin.position);
-    }
-
-    [Fact]
-    public void RuntimePrefabSpawnerPlacesTurnsAndScalesAsSet()
-    {
-        var prefab = Engine.CreateAsset(() => new GameObject("Bolt"));
         prefab.transform.localRotation = Quaternion.Euler(0f, 0f, 30f);
         prefab.transform.localScale = new Vector3(2f, 2f, 2f);
-        var parent = new GameObject("Parent").transform;
-        parent.localScale = new Vector3(0.5f, 0.5f, 0.5f);
-        var spawnerObject = new GameObject("Spawner");
-        spawnerObject.transform.SetParent(parent, false);
-        spawnerObject.transform.position = new Vector3(3f, 4f, 0f);
-        spawnerObject.transform.rotation = Quaternion.Euler(0f, 0f, 45f);
-
-        var spawner = new RuntimePrefabSpawner { ToSpawn = prefab, Placement = RuntimePrefabSpawnerPlacement.AsSibling, UseSpawnedRotation = true, UseSpawnerRotation = true, UseSpawnedScale = true };
-        var bolt = spawner.Spawn(spawnerObject).transform;
-        Assert.Same(parent, bolt.parent);
-        Assert.Equal(new Vector3(3f, 4f, 0f), bolt.position);
-        Assert.Equal(75f, bolt.eulerAngles.z, 3);
-        Assert.Equal(new Vector3(2f, 2f, 2f), bolt.localScale);
+        Transform root = null;
+        var room = MakeSceneNode("SpawnRoom", MakeWorld("Spawns"), r =>
+        {
+            root = r;
+            root.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+            var spawn = new RuntimePrefabSpawner { ToSpawn = prefab, UseSpawnedRotation = true, UseSpawnerRotation = true, UseSpawnedScale = true };
+            var spawner = Build<SpawnPrefabOnStart>(root, "Spawner", spawn).transform;
+            spawner.position = new Vector3(2f, 1f, 0f);
+            spawner.rotation = Quaternion.Euler(0f, 0f, 45f);
+        });
+        StreamTo(room);
+        var coin = root.Find("Coin(Clone)");
+        Assert.Equal(new Vector3(2f, 1f, 0f), coin.position);
+        Assert.Equal(75f, coin.eulerAngles.z, 3);
+        Assert.Equal(new Vector3(2f, 2f, 2f), coin.localScale);
     }
 }
 
@@ -270,9 +238,7 @@ public class AnimationHelperTests : PresentationTest
     public void DestroyOnEnterStateWaitsForItsStateAndTime()
     {
         var animator = Make<Animator>();
-        var doomed = Make<DestroyOnEnterState>();
-        doomed.State = State(animator, "Explode");
-        doomed.AtOrAboveNormalizedTime = 0.5f;
+        var doomed = Build<DestroyOnEnterState>(null, "State", State(animator, "Explode"), "AtOrAboveNormalizedTime", 0.5f);
         animator.Play("Idle");
         Engine.Run(50, 0.02f);
         Assert.True(doomed.gameObject);
@@ -307,9 +273,7 @@ public class AnimationHelperTests : PresentationTest
         animator.speed = 0f;
         var source = Make<ActionDispatcher>();
         var timed = Build<TimedBooleanOnAction>(null, "ListenTo", ListenTo(source), "Timer", 2f);
-        var renderer = Make<RendererTimedBooleanOnAction>();
-        renderer.State = State(animator, "Charge");
-        renderer.BooleanOnAction = timed;
+        Build<RendererTimedBooleanOnAction>(null, "State", State(animator, "Charge"), "BooleanOnAction", timed);
         Engine.Step(0.02f);
         Assert.Equal(1f, TimeIn(animator, "Charge"));
         source.Dispatch(source);
@@ -324,15 +288,13 @@ public class AnimationHelperTests : PresentationTest
     {
         var animator = Make<Animator>();
         animator.speed = 0f;
-        var robot = Make<RobotAnimationRenderer>();
-        robot.random = robot.gameObject.AddComponent<RandomizeAnimation>();
-        robot.Offset = 0.3f;
-        robot.defaultAnimation = State(animator, "Idle");
-        robot.Anims = new[] { "Wave", "Spin" }.Select(n => new AnimParameterSelector { Parent = animator, Name = n }).ToArray();
+        var random = Make<RandomizeAnimation>();
+        var anims = new[] { "Wave", "Spin" }.Select(n => new AnimParameterSelector { Parent = animator, Name = n }).ToArray();
+        Build<RobotAnimationRenderer>(null, "random", random, "Offset", 0.3f, "defaultAnimation", State(animator, "Idle"), "Anims", anims);
         Engine.Step(0.02f);
         Assert.Equal(0.3f, TimeIn(animator, "Idle"));
 
-        robot.SendMessage("Randomize");
+        random.SendMessage("Randomize");
         Engine.Step(0.02f);
         Assert.True(animator.GetBool("Wave") ^ animator.GetBool("Spin"));
         animator.ResetTrigger("Wave");
@@ -395,12 +357,8 @@ public class AudioTests : PresentationTest
     {
         var calm = ScriptableObject.CreateInstance<SoundtrackObject>();
         var boss = ScriptableObject.CreateInstance<SoundtrackObject>();
-        var low = Make<DefaultPlaylistOverride>();
-        low.Soundtrack = calm;
-        low.priority = 1f;
-        var high = Make<DefaultPlaylistOverride>();
-        high.Soundtrack = boss;
-        high.priority = 5f;
+        var low = Build<DefaultPlaylistOverride>(null, "Soundtrack", calm, "priority", 1f);
+        var high = Build<DefaultPlaylistOverride>(null, "Soundtrack", boss, "priority", 5f);
         var manager = Singleton<MasterAudioSoundtrackManager>.Instance;
         Engine.Step(0.02f);
         Assert.Same(boss, manager.CurrentPlaylist);

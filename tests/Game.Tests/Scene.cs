@@ -60,6 +60,15 @@ public abstract class SceneTest : IDisposable
         return type.GetField(field, Flags).GetValue(target);
     }
 
+    /// <summary>
+    /// A player ball: the game's "Prefabs/PlayerBody" prefab, instantiated at the given place.
+    /// </summary>
+    protected static PlayerBehaviour MakePlayer(Vector2 position)
+    {
+        var body = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/PlayerBody"), position, Quaternion.identity);
+        return body.GetComponent<PlayerBehaviour>();
+    }
+
     /// <summary>A world zone under "Data/WorldZones/id".</summary>
     protected static WorldZone MakeWorld(string id)
     {
@@ -98,6 +107,17 @@ public abstract class SceneTest : IDisposable
         var graph = GameController.Instance.SceneGraphManager;
         graph.ActivateNode(node);
         Assert.True(Engine.RunUntil(() => graph.IsPresent(node)));
+    }
+
+    /// <summary>
+    /// The main camera from "Prefabs/MainCamera" and the player spawned from "Prefabs/PlayerBody" at the
+    /// position, as PlayerStateManager spawns it; the body declares itself the main player.
+    /// </summary>
+    protected static PlayerBehaviour SpawnPlayer(Vector3 position)
+    {
+        UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainCamera"));
+        var prefab = ((GameObject)Resources.Load("Prefabs/PlayerBody")).GetComponent<PlayerBehaviour>();
+        return (PlayerBehaviour)PlayerFactory.Spawn(prefab, new IPlayerSpawnInfo(position));
     }
 
     protected static List<IActionDispatcherContainer> ListenTo(params IActionDispatcher[] dispatchers)
