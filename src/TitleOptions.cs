@@ -16,7 +16,7 @@ public class TitleOptions : MonoBehaviour
 	{
 		open = !open;
 		OptionsMenu.ApplyBool(open);
-		if(OtherOption != null && OtherOption.Opened)
+		if(open && OtherOption != null && OtherOption.Opened)
 		{
 			OtherOption.Clicked();	
 		}
