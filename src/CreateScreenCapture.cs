@@ -76,7 +76,7 @@ public class CreateScreenCapture : MonoBehaviour
 
         if (GameObject.Find("CameraCanvas") == null)
         {
-            Resources.Load("Prefabs/CameraCanvas");
+            canvas = Instantiate(Resources.Load("Prefabs/CameraCanvas")) as GameObject;
         }
 
         // The first other character goes to PlayerOne. Every later one goes to PlayerTwo.

@@ -22,6 +22,7 @@ public static class GamePrefabs
 		Resources.RegisterPrefab("Prefabs/AlertBoxButton", AlertBoxButton);
 		Resources.RegisterPrefab("Prefabs/Teleport", () => Teleport("Teleport", typeof(TeleporterSceneNodeAssigner), "CannonClientGenerator"));
 		Resources.RegisterPrefab("Prefabs/FadeTeleport", () => Teleport("FadeTeleport", typeof(TeleporterSceneNodeFader), "TeleportOut"));
+		Resources.RegisterPrefab("Prefabs/CameraCanvas", () => new GameObject("CameraCanvas", typeof(Canvas)));
 		Resources.RegisterPrefab("Prefabs/PictureLens", () => new GameObject("PictureLens", typeof(Canvas), typeof(Image)));
 		Resources.RegisterPrefab("Prefabs/DebugCanvas", () => new GameObject("DebugCanvas", typeof(Canvas)));
 	}
