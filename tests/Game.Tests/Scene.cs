@@ -25,6 +25,7 @@ public abstract class SceneTest : IDisposable
         SetStatic(typeof(OnePF.OpenIAB), "payNextPurchase", false);
         SetStatic(typeof(OnePF.OpenIAB), "failNextPurchase", null);
         SetStatic(typeof(GoogleMobileAds.Common.InterstitialClient), "adForNextLoad", false);
+        SetStatic(typeof(ScreenshotManager), "ScreenshotFinishedSaving", null);
     }
 
     protected static void SetStatic(System.Type type, string field, object value)
