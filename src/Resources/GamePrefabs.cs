@@ -76,22 +76,54 @@ public static class GamePrefabs
 	}
 
 	/// <summary>
-	/// A scene-edge teleporter: a cannon whose one client generator is the teleporter's end.
+	/// A scene-edge teleporter: a cannon that holds an arriving player for a touch fling, and whose
+	/// client generator is the teleporter's end. The fader's end is a second cannon beside it, which
+	/// holds the leaving player while the screen fades: a player arriving in the cannon of the end
+	/// would set the fade off again at once.
 	/// </summary>
 	static GameObject Teleport(string name, Type teleporterType, string generatorField)
 	{
-		var root = new GameObject(name, typeof(CircleCollider2D));
-		root.GetComponent<CircleCollider2D>().isTrigger = true;
-		var generator = root.AddComponent<CannonClientGenerator>();
-		var cannon = root.AddComponent<Cannon>();
+		var root = new GameObject(name);
+		var cannon = Cannon(root, TouchClient());
+		var end = cannon;
+		if (teleporterType == typeof(TeleporterSceneNodeFader))
+		{
+			end = Cannon(new GameObject("Out").SetParentOf(root), new GameObject("HoldClient").AddComponent<FlingClient>());
+			end.transform.localPosition = new Vector3(3f, 0f, 0f);
+		}
+		var teleporter = root.AddComponent(teleporterType);
+		Set(teleporter, "Cannon", cannon);
+		Set(teleporter, generatorField, end.GetComponent<CannonClientGenerator>());
+		return root;
+	}
+
+	/// <summary>
+	/// A cannon with a trigger zone and one client generator.
+	/// </summary>
+	static Cannon Cannon(GameObject go, FlingClient client)
+	{
+		go.AddComponent<CircleCollider2D>().isTrigger = true;
+		var generator = go.AddComponent<CannonClientGenerator>();
+		generator.ClientPrefab = client;
+		var cannon = go.AddComponent<Cannon>();
 		var info = Activator.CreateInstance(typeof(Cannon).GetNestedType("CannonClientGeneratorInfo", BindingFlags.NonPublic));
 		Set(info, "Generator", generator);
 		Set(info, "Filter", new IPermissionFilterContainer());
 		((IList)Get(cannon, "Generators")).Add(info);
-		var teleporter = root.AddComponent(teleporterType);
-		Set(teleporter, "Cannon", cannon);
-		Set(teleporter, generatorField, generator);
-		return root;
+		return cannon;
+	}
+
+	/// <summary>
+	/// A cannon's client that the player flings by touch.
+	/// </summary>
+	static FlingClient TouchClient()
+	{
+		var go = new GameObject("TouchClient", typeof(CircleCollider2D));
+		var handler = go.AddComponent<EnergyBallFlingHandler>();
+		var client = go.AddComponent<FlingClient>();
+		((IFlingHandlerContainer)Get(client, "flingHandler")).Result = handler;
+		((IAngleSourceContainer)Get(client, "AngleSource")).Result = handler;
+		return client;
 	}
 
 	static T Child<T>(GameObject parent, string name) where T : Component
