@@ -34,8 +34,9 @@ public static class Program
             var root = new GameObject("MeadowOne");
             root.SetActive(false);
             SetField(root.AddComponent<SceneGraphHierarchy>(), "Node", level);
-            cannon = Part<Cannon>(root, "Cannon", new Vector3(0f, 0f), 1f, true);
-            HoldWithTouchFling(cannon);
+            var cannonObject = new GameObject("Cannon");
+            cannonObject.transform.SetParent(root.transform, false);
+            cannon = GamePrefabs.Cannon(cannonObject, Engine.CreateAsset(GamePrefabs.TouchClient));
             Part<PhysicsBumper>(root, "Bumper", new Vector3(3f, 12f), 1.5f, false).BumperInfo = BumperData.CreateInstance<BumperData>();
             Part<PhysicsCollectible>(root, "Star", new Vector3(1f, 4f), 1.5f, true).ComboModifiers.Add(new ComboModifierInfo { IncrementScore = 5 });
             root.SetActive(true);
@@ -70,28 +71,6 @@ public static class Program
         var body = player.GetComponent<Rigidbody2D>();
         Console.WriteLine("player at " + player.transform.position + ", velocity " + body.velocity);
         Console.WriteLine("combo total " + Singleton<GameController>.Instance.ComboController.CurrentResult.TotalPoints);
-    }
-
-    /// <summary>
-    /// Gives the cannon a client generator whose client is flung by touch, as a cannon prefab holds it.
-    /// </summary>
-    static void HoldWithTouchFling(Cannon cannon)
-    {
-        var client = Engine.CreateAsset(() =>
-        {
-            var go = new GameObject("TouchClient", typeof(CircleCollider2D));
-            var handler = go.AddComponent<EnergyBallFlingHandler>();
-            var fling = go.AddComponent<FlingClient>();
-            SetField(fling, "flingHandler", new IFlingHandlerContainer { Result = handler });
-            SetField(fling, "AngleSource", new IAngleSourceContainer { Result = handler });
-            return fling;
-        });
-        var generator = cannon.gameObject.AddComponent<CannonClientGenerator>();
-        generator.ClientPrefab = client;
-        var info = Activator.CreateInstance(typeof(Cannon).GetNestedType("CannonClientGeneratorInfo", BindingFlags.NonPublic));
-        SetField(info, "Generator", generator);
-        SetField(info, "Filter", new IPermissionFilterContainer());
-        ((System.Collections.IList)typeof(Cannon).GetField("Generators", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cannon)).Add(info);
     }
 
     static void Touch(TouchPhase phase, Vector3 position)

@@ -99,9 +99,9 @@ public static class GamePrefabs
 	}
 
 	/// <summary>
-	/// A cannon with a trigger zone and one client generator.
+	/// A cannon with a trigger zone and one client generator, as the game's cannon prefabs hold it.
 	/// </summary>
-	static Cannon Cannon(GameObject go, FlingClient client)
+	public static Cannon Cannon(GameObject go, FlingClient client)
 	{
 		go.AddComponent<CircleCollider2D>().isTrigger = true;
 		var generator = go.AddComponent<CannonClientGenerator>();
@@ -115,9 +115,9 @@ public static class GamePrefabs
 	}
 
 	/// <summary>
-	/// A cannon's client that the player flings by touch.
+	/// A cannon's client that the player flings by touch; built as an asset outside the scene.
 	/// </summary>
-	static FlingClient TouchClient()
+	public static FlingClient TouchClient()
 	{
 		var go = new GameObject("TouchClient", typeof(CircleCollider2D));
 		var handler = go.AddComponent<EnergyBallFlingHandler>();

@@ -111,14 +111,13 @@ public abstract class SceneTest : IDisposable
     }
 
     /// <summary>
-    /// The main camera from "Prefabs/MainCamera" and the player spawned from "Prefabs/PlayerBody" at the
-    /// position, as PlayerStateManager spawns it; the body declares itself the main player.
+    /// The main camera from "Prefabs/MainCamera" and the player from "Prefabs/PlayerBody" at the
+    /// position; the body declares itself the main player.
     /// </summary>
     protected static PlayerBehaviour SpawnPlayer(Vector3 position)
     {
         UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainCamera"));
-        var prefab = ((GameObject)Resources.Load("Prefabs/PlayerBody")).GetComponent<PlayerBehaviour>();
-        return (PlayerBehaviour)PlayerFactory.Spawn(prefab, new IPlayerSpawnInfo(position));
+        return MakePlayer(position);
     }
 
     protected static List<IActionDispatcherContainer> ListenTo(params IActionDispatcher[] dispatchers)
