@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +27,7 @@ public abstract class SceneTest : IDisposable
         SetStatic(typeof(OnePF.OpenIAB), "payNextPurchase", false);
         SetStatic(typeof(OnePF.OpenIAB), "failNextPurchase", null);
         SetStatic(typeof(GoogleMobileAds.Common.InterstitialClient), "adForNextLoad", false);
+        SetStatic(typeof(ScreenshotManager), "ScreenshotFinishedSaving", null);
     }
 
     protected static void SetStatic(System.Type type, string field, object value)
@@ -56,6 +59,15 @@ public abstract class SceneTest : IDisposable
         var type = target.GetType();
         while (type.GetField(field, Flags) == null) type = type.BaseType;
         return type.GetField(field, Flags).GetValue(target);
+    }
+
+    /// <summary>
+    /// A player ball: the game's "Prefabs/PlayerBody" prefab, instantiated at the given place.
+    /// </summary>
+    protected static PlayerBehaviour MakePlayer(Vector2 position)
+    {
+        var body = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/PlayerBody"), position, Quaternion.identity);
+        return body.GetComponent<PlayerBehaviour>();
     }
 
     /// <summary>A world zone under "Data/WorldZones/id".</summary>
@@ -96,6 +108,33 @@ public abstract class SceneTest : IDisposable
         var graph = GameController.Instance.SceneGraphManager;
         graph.ActivateNode(node);
         Assert.True(Engine.RunUntil(() => graph.IsPresent(node)));
+    }
+
+    /// <summary>
+    /// The main camera from "Prefabs/MainCamera" and the player from "Prefabs/PlayerBody" at the
+    /// position; the body declares itself the main player.
+    /// </summary>
+    protected static PlayerBehaviour SpawnPlayer(Vector3 position)
+    {
+        UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainCamera"));
+        return MakePlayer(position);
+    }
+
+    protected static List<IActionDispatcherContainer> ListenTo(params IActionDispatcher[] dispatchers)
+    {
+        return dispatchers.Select(d => new IActionDispatcherContainer { Result = d }).ToList();
+    }
+
+    /// <summary>A component whose fields (name, value, ...) are set before it wakes, as a scene's are.</summary>
+    protected static T Build<T>(Transform parent, params object[] fields) where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        if (parent != null) go.transform.SetParent(parent, false);
+        var component = go.AddComponent<T>();
+        for (int i = 0; i < fields.Length; i += 2) Set(component, (string)fields[i], fields[i + 1]);
+        go.SetActive(true);
+        return component;
     }
 
     const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
