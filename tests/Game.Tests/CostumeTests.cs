@@ -8,16 +8,17 @@ using Xunit;
 /// </summary>
 public class CostumeTests : SceneTest
 {
+    /// <summary>No test here may leave an exception thrown inside an engine message.</summary>
+    public override void Dispose()
+    {
+        var thrown = Engine.Exceptions.ToList();
+        base.Dispose();
+        Assert.Empty(thrown);
+    }
+
     static PlayerProfile Profile { get { return PlayerProfileManager.Instance.Current; } }
 
     static PlayerStateManager States { get { return GameController.Instance.PlayerStateManager; } }
-
-    static PlayerBehaviour Player(Vector3 position)
-    {
-        var body = (GameObject)Object.Instantiate(Resources.Load("Prefabs/PlayerBody"), position, Quaternion.identity);
-        body.rigidbody2D.gravityScale = 0f;
-        return body.GetComponent<PlayerBehaviour>();
-    }
 
     /// <summary>A costume set under "Data/CostumeSet/id".</summary>
     static CostumeSet MakeSet(string id)
@@ -102,8 +103,8 @@ public class CostumeTests : SceneTest
         var head = ScriptableObject.CreateInstance<CostumeType>();
         Piece("Helmet", head);
         var helmet = GameVarDatabase.CostumeInfoForId("Helmet");
-        var main = Player(Vector3.zero);
-        var other = Player(Vector3.right * 5f);
+        var main = MakePlayer(Vector2.zero);
+        var other = MakePlayer(Vector2.right * 5f);
 
         Assert.True(main.EquipCostumePiece(helmet));
         Assert.Same(helmet, States.MainCostumeManager.CostumePieceInfoForType(head));
@@ -131,14 +132,13 @@ public class CostumeTests : SceneTest
         Assert.Same(space, unlock.GetComponentInChildren<EquipCostumeSetFactory>(true).Set);
         Assert.False(fresh.IsEnabled);
 
-        Player(new Vector3(10f, 0f, 0f));
+        MakePlayer(new Vector2(10f, 0f));
         Engine.Run(2, 0.02f);
 
         Assert.True(Profile.CheckCostumeSet("Space"));
         Assert.True(fresh.IsEnabled);
         Assert.False(unlock.GetComponent<CostumeSetAlreadyUnlockedDispatcher>().IsEnabled);
         Assert.Equal(new[] { "Boots", "Helmet" }, Profile.GetCostumes().OrderBy(id => id));
-        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -283,7 +283,7 @@ public class CostumeTests : SceneTest
         cannonArt.IsActive.Parent = cannonArt.gameObject.AddComponent<Animator>();
         cannonArt.IsActive.Name = "Active";
         root.SetActive(true);
-        Player(new Vector3(1f, 0f, 0f));
+        MakePlayer(new Vector2(1f, 0f)).rigidbody2D.gravityScale = 0f;
 
         Engine.Run(30, 0.02f);
         Assert.Equal(0.5f, selector.ProximityState.Parent.GetCurrentAnimatorStateInfo(0).normalizedTime, 2);
