@@ -21,12 +21,12 @@ public static class Program
         level.World = world;
         var checkpoint = Asset<LevelCheckPoint>("Data/CheckPoints/MeadowOneStart");
         checkpoint.Level = level;
-        Asset<CharacterClass>("Data/CharacterClasses/Critter");
-        Resources.RegisterPrefab("Characters/PlayerBodyArt/Critter", () => new GameObject("CritterArt", typeof(SpriteRenderer)));
+        Asset<CharacterClass>("Data/CharacterClasses/Hero");
+        Resources.RegisterPrefab("Characters/PlayerBodyArt/Hero", () => new GameObject("HeroArt", typeof(SpriteRenderer)));
 
         // As a saved game would: the checkpoint reached last and the character chosen.
         PlayerProfileManager.Instance.Current.UnlockCheckpoint(checkpoint.ID);
-        PlayerProfileManager.Instance.Current.SetCurrentClass("Critter");
+        PlayerProfileManager.Instance.Current.SetCurrentClass("Hero");
 
         Cannon cannon = null;
         Application.RegisterScene("MeadowOne", () =>

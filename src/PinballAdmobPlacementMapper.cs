@@ -1,5 +1,5 @@
 /// <summary>
-/// Pinball critters' AdMob placements and test devices.
+/// The game's AdMob placements and test devices.
 /// </summary>
 public class PinballAdmobPlacementMapper : IAdmobPlacementMapper, IAdmobTestDeviceSource
 {

@@ -6,11 +6,9 @@ using System.Collections.Generic;
 /// </summary>
 public class PinballPurchaseMap : IPurchaseMap
 {
-	const string SKU_ROOT = "com.cyvetro.pinballcritters.";
-
 	public string SkuForGoldenTicket(bool variant)
 	{
-		return SKU_ROOT + "golden_ticket";
+		return "golden_ticket";
 	}
 
 	/// <summary>
@@ -18,12 +16,12 @@ public class PinballPurchaseMap : IPurchaseMap
 	/// </summary>
 	public string SkuForWorldId(string worldId, bool variant)
 	{
-		return SKU_ROOT + "world_" + worldId.ToLowerInvariant();
+		return "world_" + worldId.ToLowerInvariant();
 	}
 
 	public string SkuForCostumeId(string costumePackId, bool variant)
 	{
-		return SKU_ROOT + "costume_pack_" + costumePackId.ToLowerInvariant();
+		return "costume_pack_" + costumePackId.ToLowerInvariant();
 	}
 
 	/// <summary>

@@ -61,12 +61,12 @@ public class CannonTests : SceneTest
     /// <summary>A character class with its body art, chosen in the profile, so the player state manager can spawn.</summary>
     static CharacterClassInfo ChooseClass()
     {
-        var critter = ScriptableObject.CreateInstance<CharacterClass>();
-        critter.name = "Critter";
-        Resources.Register("Data/CharacterClasses/Critter", critter);
-        Resources.RegisterPrefab("Characters/PlayerBodyArt/Critter", () => new GameObject("CritterArt"));
-        PlayerProfileManager.Instance.Current.SetCurrentClass("Critter");
-        return GameVarDatabase.CharacterClassForId("Critter");
+        var hero = ScriptableObject.CreateInstance<CharacterClass>();
+        hero.name = "Hero";
+        Resources.Register("Data/CharacterClasses/Hero", hero);
+        Resources.RegisterPrefab("Characters/PlayerBodyArt/Hero", () => new GameObject("HeroArt"));
+        PlayerProfileManager.Instance.Current.SetCurrentClass("Hero");
+        return GameVarDatabase.CharacterClassForId("Hero");
     }
 
     /// <summary>An edge of the scene graph under "Data/SceneGraph"; the test sets its ends.</summary>
@@ -204,19 +204,19 @@ public class CannonTests : SceneTest
     [Fact]
     public void RespawnThroughACannonReplacesTheMainPlayerWithOneHeldThere()
     {
-        var critter = ChooseClass();
+        var hero = ChooseClass();
         var cannon = MakeCannon(ClientPrefab(Make<ActionDispatcher>()), new Vector3(5f, 0f, 0f));
         var old = MakePlayer(new Vector2(-5f, 0f));
         var states = GameController.Instance.PlayerStateManager;
         Assert.Same(old, states.MainPlayer);
 
-        states.RespawnCharacterAsClass(critter, cannon);
+        states.RespawnCharacterAsClass(hero, cannon);
         Engine.Run(2, 0.02f);
         var player = (PlayerBehaviour)states.MainPlayer;
         Assert.False(old);
         Assert.Equal(new Vector2(5f, 0f), (Vector2)player.transform.position);
         Assert.True(cannon.PlayerInsideCannon.IsEnabled);
-        Assert.Same(critter, player.GetComponent<CharacterGameInterface>().Class);
+        Assert.Same(hero, player.GetComponent<CharacterGameInterface>().Class);
         Assert.Equal(1, player.GetComponentInChildren<PlayerArtRoot>().transform.childCount);
     }
 

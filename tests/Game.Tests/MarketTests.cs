@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class MarketTests : SceneTest
 {
-    const string PackReward = "com_cyvetro_pinballcritters_reward_costume_pack_";
+    static readonly string PackReward = (string)typeof(PinballMarketManager).GetField("COSTUME_PACK_REWARD_ROOT", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
 
     public override void Dispose()
     {
@@ -187,8 +187,8 @@ public class MarketTests : SceneTest
         Engine.Run(2, 0.02f);
 
         Assert.Equal(new[] { "bridge game_progress unlock_progress_marker Meadow", "pirates game_progress unlock_costume_set",
-            "com.cyvetro.pinballcritters.golden_ticket iap golden_ticket purchase_cancel", "com.cyvetro.pinballcritters.world_jungle iap world purchase_success",
-            "com.cyvetro.pinballcritters.costume_pack_ninja iap costume purchase_fail", "hat playerbehaviour equipped_costume" }, Described(Reported));
+            "golden_ticket iap golden_ticket purchase_cancel", "world_jungle iap world purchase_success",
+            "costume_pack_ninja iap costume purchase_fail", "hat playerbehaviour equipped_costume" }, Described(Reported));
         var failure = System.Text.Json.JsonDocument.Parse(Reported[4].JsonData).RootElement;
         Assert.Equal("00:00:00", failure.GetProperty("duration").GetString());
         Assert.Equal("System.Exception", failure.GetProperty("iap_error").GetString());
