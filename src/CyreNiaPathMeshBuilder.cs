@@ -14,23 +14,18 @@ public class CyreNiaPathMeshBuilder : MonoBehaviour, CurvyRefreshTarget
 {
     public CurvySplineBase Spline;
 
-    private Mesh mStartMesh;
     private Mesh mMesh;
     private readonly List<Vector3> points = new List<Vector3>();
 
-    public Mesh StartMesh
-    {
-        get { return mStartMesh; }
-        set { mStartMesh = value; }
-    }
+    public Mesh StartMesh { get; set; }
 
     /// <summary>
-    /// Rebuilds on every call; without a start mesh or an initialized spline the mesh stays as it
-    /// was and false is returned.
+    /// Rebuilds on every call; without an initialized spline the mesh stays as it was and false is
+    /// returned.
     /// </summary>
     public bool Refresh(bool forceRefresh)
     {
-        if (mStartMesh == null || Spline == null || !Spline.IsInitialized)
+        if (!Spline.IsInitialized)
             return false;
         if (mMesh == null)
         {
@@ -39,14 +34,12 @@ public class CyreNiaPathMeshBuilder : MonoBehaviour, CurvyRefreshTarget
         }
         mMesh.Clear();
 
-        var stamp = mStartMesh.vertices;
-        var stampUV = mStartMesh.uv;
+        var stamp = StartMesh.vertices;
+        var stampUV = StartMesh.uv;
         Spline.GetApproximation(false, points);
         var tangents = Spline.GetApproximationT();
         var ups = Spline.GetApproximationUpVectors();
         int rings = points.Count, count = stamp.Length;
-        if (rings < 2 || count == 0)
-            return true;
 
         var verts = new Vector3[rings * count];
         var uvs = new Vector2[rings * count];
@@ -63,7 +56,7 @@ public class CyreNiaPathMeshBuilder : MonoBehaviour, CurvyRefreshTarget
             {
                 var k = i * count + j;
                 verts[k] = toLocal.MultiplyPoint3x4(points[i] + frame * new Vector3(stamp[j].x, stamp[j].y, 0));
-                uvs[k] = new Vector2(j < stampUV.Length ? stampUV[j].x : 0, v);
+                uvs[k] = new Vector2(stampUV[j].x, v);
                 if (i > 0 && j > 0)
                 {
                     var t = ((i - 1) * (count - 1) + j - 1) * 6;
