@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Equips the given costume piece on a player that enters this trigger. It does nothing when
-/// GivenCostume is unassigned.
+/// Equips the given costume piece on a player that enters this trigger.
 /// </summary>
 public class BehaviorCostumeCall : MonoBehaviour
 {
@@ -11,7 +10,7 @@ public class BehaviorCostumeCall : MonoBehaviour
 	void OnTriggerEnter2D(Collider2D other)
 	{
 		IPlayer player = other.gameObject.GetGameInterface<IPlayer>();
-		if (GivenCostume != null && player != null)
+		if (player != null)
 		{
 			player.EquipCostumePiece(GivenCostume);
 		}

@@ -13,11 +13,7 @@ public class CameraManager : MonoBehaviour
 		get
 		{
 			if (mainCamera == null)
-			{
-				GameObject cameraObject = GameObject.FindGameObjectWithTag("MainCamera");
-				if (cameraObject != null)
-					mainCamera = cameraObject.GetComponent<CameraController>();
-			}
+				mainCamera = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<CameraController>();
 			return mainCamera;
 		}
 	}

@@ -15,7 +15,7 @@ public class DisableRendererWithHandle : MonoBehaviour
 
 	void LateUpdate()
 	{
-		if(Manager != null && Manager.IsOverriden)
+		if(Manager.IsOverriden)
 		{
 			foreach(Renderer r in Recursive ? GetComponentsInChildren<Renderer>() : GetComponents<Renderer>())
 			{

@@ -1,5 +1,5 @@
 /// <summary>
-/// Keeps the HUD hidden until it is destroyed; a repeated destroy does nothing.
+/// Keeps the HUD hidden until it is destroyed.
 /// </summary>
 public class HudHandle
 {
@@ -12,8 +12,6 @@ public class HudHandle
 
 	public void DestroyHandle()
 	{
-		if (Manager != null)
-			Manager.ReleaseHandle();
-		Manager = null;
+		Manager.ReleaseHandle();
 	}
 }

@@ -36,7 +36,7 @@ public static class PhysicsUtility
 		{
 			ret += contact.point;
 		}
-		return col.contacts.Length > 0 ? ret / col.contacts.Length : ret;
+		return ret / col.contacts.Length;
 	}
 
 	/// <summary>

@@ -26,12 +26,6 @@ public class TouchDispatcher : MonoBehaviour
 
 	void Update()
 	{
-		// A followed finger that is gone without ending counts as canceled.
-		if(touchId >= 0 && !System.Array.Exists(Input.touches, t => t.fingerId == touchId))
-		{
-			end(TouchCanceled);
-		}
-
 		for(int i = 0; i < Input.touchCount; i++)
 		{
 			Touch touch = Input.GetTouch(i);

@@ -33,18 +33,12 @@ public class WorldMapNodeController : MonoBehaviour
 	void OnEnable()
 	{
 		EventManager = GetComponentInParent<WorldMapNodeEventManager>();
-		if (EventManager != null)
-		{
-			EventManager.RegisterNode(this);
-		}
+		EventManager.RegisterNode(this);
 	}
 
 	void OnDisable()
 	{
-		if (EventManager != null)
-		{
-			EventManager.DeregisterNode(this);
-		}
+		EventManager.DeregisterNode(this);
 	}
 
 	void Update()
