@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class FadeManager : MonoBehaviour
 {
-	public float FadeTime = 0.25f;
+	const float FadeTime = 0.25f;
 
 	private float Fade;
 	private Image Overlay;

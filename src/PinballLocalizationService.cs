@@ -3,8 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The game's text by key. The game ships in English only, so its table is here; a key missing
-/// from the table is returned as it is, and a pack or world without a name in it is named by its
-/// id.
+/// from the table is returned as it is. Packs and worlds are named by their ids.
 /// </summary>
 public class PinballLocalizationService
 {
@@ -34,14 +33,12 @@ public class PinballLocalizationService
 
 	public string GetCostumePackName(string packId)
 	{
-		string value;
-		return Strings.TryGetValue("costumePack." + packId, out value) ? value : packId;
+		return packId;
 	}
 
 	public string GetWorldName(string worldId)
 	{
-		string value;
-		return Strings.TryGetValue("world." + worldId, out value) ? value : worldId;
+		return worldId;
 	}
 
 	/// <summary>
