@@ -2,7 +2,6 @@
 // other collections arrays; strings, numbers and bools stay as they are; any other object is
 // written as its string form.
 using System.Collections;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 

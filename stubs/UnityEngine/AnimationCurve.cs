@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	// Keys sorted by time; Hermite segments between keys, held at the end values outside their range.
 	[Serializable]
-	public class AnimationCurve : IEquatable<AnimationCurve>
+	public class AnimationCurve
 	{
 		Keyframe[] m_KeyArray;
 
@@ -70,88 +70,11 @@ namespace UnityEngine
 			return h00 * k0.value + h10 * dt * m0 + h01 * k1.value + h11 * dt * m1;
 		}
 
-		// Returns the index of the new key, or -1 when a key already sits at that time.
-		public int AddKey(Keyframe key)
-		{
-			for (int i = 0; i < m_Keys.Length; i++)
-				if (m_Keys[i].time == key.time) return -1;
-			int index = 0;
-			while (index < m_Keys.Length && m_Keys[index].time < key.time) index++;
-			Keyframe[] list = new Keyframe[m_Keys.Length + 1];
-			Array.Copy(m_Keys, 0, list, 0, index);
-			list[index] = key;
-			Array.Copy(m_Keys, index, list, index + 1, m_Keys.Length - index);
-			m_Keys = list;
-			return index;
-		}
-
-		// Adds a key with smooth tangents (the slope between its neighbours).
-		public int AddKey(float time, float value)
-		{
-			int index = AddKey(new Keyframe(time, value));
-			if (index < 0) return index;
-			Keyframe prev = index > 0 ? m_Keys[index - 1] : m_Keys[index];
-			Keyframe next = index < m_Keys.Length - 1 ? m_Keys[index + 1] : m_Keys[index];
-			float tangent = next.time != prev.time ? (next.value - prev.value) / (next.time - prev.time) : 0f;
-			m_Keys[index].inTangent = tangent;
-			m_Keys[index].outTangent = tangent;
-			return index;
-		}
-
-		// Replaces the key at index; returns where it lands after sorting by time. When another key
-		// already sits at the new time, the moved key keeps its old time, as Unity does.
-		public int MoveKey(int index, Keyframe key)
-		{
-			float oldTime = m_Keys[index].time;
-			RemoveKey(index);
-			int newIndex = AddKey(key);
-			if (newIndex < 0)
-			{
-				key.time = oldTime;
-				newIndex = AddKey(key);
-			}
-			return newIndex;
-		}
-
-		public void RemoveKey(int index)
-		{
-			if (index < 0 || index >= m_Keys.Length) throw new ArgumentException("Index out of bounds.");
-			Keyframe[] list = new Keyframe[m_Keys.Length - 1];
-			Array.Copy(m_Keys, 0, list, 0, index);
-			Array.Copy(m_Keys, index + 1, list, index, m_Keys.Length - index - 1);
-			m_Keys = list;
-		}
-
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
 			if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
 			float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-		}
-
-		public override bool Equals(object o) { return Equals(o as AnimationCurve); }
-
-		public bool Equals(AnimationCurve other)
-		{
-			if (ReferenceEquals(other, null)) return false;
-			if (ReferenceEquals(this, other)) return true;
-			if (m_Keys.Length != other.m_Keys.Length) return false;
-			for (int i = 0; i < m_Keys.Length; i++)
-				if (!m_Keys[i].Equals(other.m_Keys[i])) return false;
-			return true;
-		}
-
-		public override int GetHashCode()
-		{
-			int h = 17;
-			for (int i = 0; i < m_Keys.Length; i++) h = h * 31 + m_Keys[i].GetHashCode();
-			return h;
 		}
 	}
 }

@@ -28,8 +28,7 @@ namespace UnityEngine
 
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; }
-        /// <summary>The device's language; the host sets it.</summary>
-        public static SystemLanguage systemLanguage { get; set; }
+        public static SystemLanguage systemLanguage { get; }
         public static int loadedLevel { get; private set; }
         public static string loadedLevelName { get; private set; }
 
@@ -47,7 +46,6 @@ namespace UnityEngine
         }
 
         public static void LoadLevel(string name) { s_Loads.Add(new Load { Name = name }); }
-        public static void LoadLevel(int index) { LoadLevel(s_Scenes[index].Key); }
         public static void LoadLevelAdditive(string name) { s_Loads.Add(new Load { Name = name, Additive = true }); }
         public static AsyncOperation LoadLevelAsync(string name) { return LoadAsync(name, false); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) { return LoadAsync(name, true); }
@@ -102,8 +100,6 @@ namespace UnityEngine
             s_Scenes.Clear();
             s_Loads.Clear();
             s_AsyncLoads.Clear();
-            targetFrameRate = -1;
-            systemLanguage = SystemLanguage.English;
             loadedLevel = -1;
             loadedLevelName = "";
         }
@@ -111,10 +107,6 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
-        Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian,
-        Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian,
-        Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified,
-        ChineseTraditional, Unknown, Hungarian = Hugarian
+        English
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in of the Unity engine: the camera, only what the game's code uses. It looks along its
 // transform's forward; screen pixel (0,0) is the bottom-left corner, as in Unity.
-using System;
 using System.Linq;
 
 namespace UnityEngine
@@ -16,10 +15,8 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         /// <summary>The Unity 4 spelling of orthographic.</summary>
         public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
-        public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
+        public float orthographicSize { get; } = 5f;
+        public float fieldOfView { get; } = 60f;
 
         // The camera draws to the whole screen, whose size the host sets.
         public int pixelWidth { get { return Screen.width; } }

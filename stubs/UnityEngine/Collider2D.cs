@@ -89,7 +89,6 @@ namespace UnityEngine
         /// <summary>Local points; segment i joins points i and i + 1.</summary>
         public Vector2[] points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
 
-        public int pointCount { get { return points.Length; } }
         public int edgeCount { get { return points.Length - 1; } }
         public override int shapeCount { get { return edgeCount; } }
 
@@ -98,8 +97,6 @@ namespace UnityEngine
 
     public sealed class PhysicsMaterial2D : Object
     {
-        public float bounciness;
-        public float friction = 0.4f;
     }
 
     public struct ContactPoint2D
@@ -107,10 +104,6 @@ namespace UnityEngine
         public Vector2 point;
         /// <summary>Points from the other collider towards the one that receives the message.</summary>
         public Vector2 normal;
-        /// <summary>The other collider, as in Collision2D.</summary>
-        public Collider2D collider;
-        /// <summary>The collider that receives the message.</summary>
-        public Collider2D otherCollider;
     }
 
     /// <summary>Told to one collider about the other: collider, rigidbody and gameObject are the other's.</summary>
@@ -123,6 +116,5 @@ namespace UnityEngine
         public Vector2 relativeVelocity;
 
         public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
-        public Transform transform { get { return gameObject.transform; } }
     }
 }

@@ -11,16 +11,11 @@ namespace UnityEngine.EventSystems
         /// <summary>The first enabled event system becomes current, as in Unity; the game also sets it.</summary>
         public static EventSystem current { get; set; }
 
-        public int pixelDragThreshold { get; set; } = 5;
+        public int pixelDragThreshold { get; set; }
 
         void OnEnable()
         {
             if (current == null) current = this;
-        }
-
-        void OnDisable()
-        {
-            if (current == this) current = null;
         }
     }
 
@@ -44,27 +39,5 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-    }
-
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IBeginDragHandler : IEventSystemHandler
-    {
-        void OnBeginDrag(PointerEventData eventData);
-    }
-
-    public interface IDragHandler : IEventSystemHandler
-    {
-        void OnDrag(PointerEventData eventData);
-    }
-
-    public interface IEndDragHandler : IEventSystemHandler
-    {
-        void OnEndDrag(PointerEventData eventData);
     }
 }

@@ -20,15 +20,12 @@ namespace UnityEngine.Events
 
         /// <summary>The listeners when the invoke starts: one added meanwhile is called next time.</summary>
         internal Delegate[] Calls { get { return m_Calls.ToArray(); } }
-
-        public void RemoveAllListeners() { m_Calls.Clear(); }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
 
         public void Invoke()
         {

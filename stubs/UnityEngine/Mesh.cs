@@ -7,23 +7,15 @@ namespace UnityEngine
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
-        public int[] triangles { get; set; } = new int[0];
-        public Bounds bounds { get; set; }
-        public int vertexCount { get { return vertices.Length; } }
+        public int[] triangles { get; set; }
 
         public void Clear()
         {
             vertices = new Vector3[0];
             uv = new Vector2[0];
-            triangles = new int[0];
         }
 
-        public void RecalculateBounds()
-        {
-            var b = new Bounds(vertices.Length > 0 ? vertices[0] : Vector3.zero, Vector3.zero);
-            foreach (var v in vertices) b.Encapsulate(v);
-            bounds = b;
-        }
+        public void RecalculateBounds() { }
     }
 
     public sealed class MeshFilter : Component
@@ -31,11 +23,7 @@ namespace UnityEngine
         Mesh m_SharedMesh;
         [NonSerialized] bool m_OwnsMesh;
 
-        public Mesh sharedMesh
-        {
-            get { return m_SharedMesh; }
-            set { m_SharedMesh = value; m_OwnsMesh = false; }
-        }
+        public Mesh sharedMesh { get { return m_SharedMesh; } }
 
         /// <summary>This filter's own copy of its mesh (a new mesh if it has none), made at the first read.</summary>
         public Mesh mesh

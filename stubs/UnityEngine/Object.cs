@@ -1,6 +1,5 @@
 // Stand-in of the Unity engine: only what the game's code uses.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine

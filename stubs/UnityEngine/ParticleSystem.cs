@@ -8,8 +8,7 @@ namespace UnityEngine
 {
     public enum ParticleSystemSimulationSpace
     {
-        Local = 0,
-        World = 1
+        Local = 0
     }
 
     public sealed class ParticleSystem : Component
@@ -21,14 +20,13 @@ namespace UnityEngine
             public float rotation { get; set; }
             /// <summary>The seconds it has left to live.</summary>
             public float lifetime { get; set; }
-            public float startLifetime { get; set; }
         }
 
         [NonSerialized] readonly List<Particle> m_Particles = new List<Particle>();
         [NonSerialized] float m_Time;
 
-        public int maxParticles { get; set; } = 1000;
-        public ParticleSystemSimulationSpace simulationSpace { get; set; }
+        public int maxParticles { get; } = 1000;
+        public ParticleSystemSimulationSpace simulationSpace { get; }
         public float duration { get; set; } = 5f;
         public bool loop { get; set; } = true;
         public float startLifetime { get; set; } = 5f;
@@ -43,10 +41,7 @@ namespace UnityEngine
         public void Emit(int count)
         {
             for (int i = 0; i < count && m_Particles.Count < maxParticles; i++)
-            {
-                var position = simulationSpace == ParticleSystemSimulationSpace.World ? transform.position : Vector3.zero;
-                m_Particles.Add(new Particle { position = position, lifetime = startLifetime, startLifetime = startLifetime });
-            }
+                m_Particles.Add(new Particle { lifetime = startLifetime });
         }
 
         public int GetParticles(Particle[] particles)

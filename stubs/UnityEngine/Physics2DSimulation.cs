@@ -100,7 +100,7 @@ namespace UnityEngine
                 {
                     collider = other,
                     rigidbody = otherBody,
-                    contacts = new[] { new ContactPoint2D { point = c.point, normal = c.normal * sign, collider = other, otherCollider = self } },
+                    contacts = new[] { new ContactPoint2D { point = c.point, normal = c.normal * sign } },
                     relativeVelocity = (body != null ? body.velocity : Vector2.zero) - (otherBody != null ? otherBody.velocity : Vector2.zero),
                 };
             }

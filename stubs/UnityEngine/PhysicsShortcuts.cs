@@ -10,6 +10,5 @@ namespace UnityEngine
     public sealed partial class GameObject
     {
         public Rigidbody2D rigidbody2D { get { return GetComponent<Rigidbody2D>(); } }
-        public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
     }
 }

@@ -24,8 +24,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isVisible { get { return m_Visible; } }
-
         public Material sharedMaterial
         {
             get { return m_SharedMaterial; }
@@ -58,9 +56,6 @@ namespace UnityEngine
     {
         Vector3[] m_Positions = new Vector3[0];
 
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-
         /// <summary>The Unity 4 way to set positionCount.</summary>
         public void SetVertexCount(int count) { positionCount = count; }
 
@@ -73,11 +68,7 @@ namespace UnityEngine
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
         public Vector3 GetPosition(int index) { return m_Positions[index]; }
 
-        public void SetWidth(float start, float end)
-        {
-            startWidth = start;
-            endWidth = end;
-        }
+        public void SetWidth(float start, float end) { }
     }
 
     public sealed class TextMesh : Component
@@ -90,7 +81,7 @@ namespace UnityEngine
         /// <summary>Unity makes a material from a shader; the stand-in has no shaders and makes it plain.</summary>
         public Material() { }
 
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
+        public Vector2 mainTextureScale { get; set; }
         public Vector2 mainTextureOffset { get; set; }
     }
 

@@ -38,20 +38,9 @@ namespace UnityEngine
             return s_Assets.TryGetValue(path, out asset) && asset ? asset : null;
         }
 
-        public static Object Load(string path, Type type)
-        {
-            var asset = Load(path);
-            return type.IsInstanceOfType(asset) ? asset : null;
-        }
-
         public static T Load<T>(string path) where T : Object
         {
             return Load(path) as T;
-        }
-
-        public static Object[] LoadAll(string path)
-        {
-            return LoadAll<Object>(path);
         }
 
         public static T[] LoadAll<T>(string path) where T : Object

@@ -18,14 +18,12 @@ namespace UnityEngine
         public float drag;
         public float angularDrag = 0.05f;
         public bool isKinematic;
-        float m_Inertia;
         [NonSerialized] public Vector2 velocity;
         /// <summary>Degrees per second.</summary>
         [NonSerialized] public float angularVelocity;
         [NonSerialized] Vector2 m_Force;
         [NonSerialized] float m_Torque;
         [NonSerialized] Vector2? m_MovePosition;
-        [NonSerialized] float? m_MoveRotation;
 
         public Vector2 position
         {
@@ -40,12 +38,11 @@ namespace UnityEngine
             set { var e = transform.eulerAngles; e.z = value; transform.eulerAngles = e; }
         }
 
-        /// <summary>Set, or else that of the attached circles and boxes, the mass spread by area.</summary>
+        /// <summary>That of the attached circles and boxes, the mass spread by area.</summary>
         public float inertia
         {
             get
             {
-                if (m_Inertia > 0f) return m_Inertia;
                 float area = 0f, moment = 0f;
                 foreach (var c in GetComponentsInChildren<Collider2D>())
                 {
@@ -59,7 +56,6 @@ namespace UnityEngine
                 }
                 return area > 0f ? mass * moment / area : mass / 2f;
             }
-            set { m_Inertia = value; }
         }
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
@@ -84,8 +80,6 @@ namespace UnityEngine
         /// <summary>The body is moved there at the next physics step.</summary>
         public void MovePosition(Vector2 position) { m_MovePosition = position; }
 
-        public void MoveRotation(float angle) { m_MoveRotation = angle; }
-
         public void WakeUp() { }
 
         internal void Simulate(float dt)
@@ -100,9 +94,8 @@ namespace UnityEngine
             m_Force = Vector2.zero;
             m_Torque = 0f;
             if (m_MovePosition.HasValue || velocity != Vector2.zero) position = m_MovePosition ?? position + velocity * dt;
-            if (m_MoveRotation.HasValue || angularVelocity != 0f) rotation = m_MoveRotation ?? rotation + angularVelocity * dt;
+            if (angularVelocity != 0f) rotation += angularVelocity * dt;
             m_MovePosition = null;
-            m_MoveRotation = null;
         }
     }
 }

@@ -13,11 +13,6 @@ namespace UnityEngine
         public static ScreenOrientation orientation { get; set; }
         public static int sleepTimeout { get; set; }
 
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            SetResolution(width, height, fullscreen, 0);
-        }
-
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
         {
             Screen.width = width;
@@ -38,14 +33,14 @@ namespace UnityEngine
 
     public struct Resolution
     {
-        public int width { get; set; }
-        public int height { get; set; }
-        public int refreshRate { get; set; }
+        public int width { get; }
+        public int height { get; }
+        public int refreshRate { get; }
     }
 
     public enum ScreenOrientation
     {
-        Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft
+        Portrait = 1, LandscapeLeft = 3
     }
 
     public static class SleepTimeout

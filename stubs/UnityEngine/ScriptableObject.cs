@@ -19,15 +19,5 @@ namespace UnityEngine
             Messages.Send(instance, "OnEnable", null);
             return instance;
         }
-
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                var type = assembly.GetType(className);
-                if (type != null) return CreateInstance(type);
-            }
-            return null;
-        }
     }
 }

@@ -8,16 +8,13 @@ namespace UnityEngine
 
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static int frameCount { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float fixedTime { get { return s_FixedTime; } }
         public static float time { get { return s_InFixedStep ? s_FixedTime : s_FrameTime; } }
         public static float deltaTime { get { return s_InFixedStep ? fixedDeltaTime : s_FrameDelta; } }
         public static float smoothDeltaTime { get { return s_FrameDelta; } }
-        public static float timeSinceLevelLoad { get { return time; } }
 
         internal static void BeginFrame(float delta)
         {

@@ -12,11 +12,6 @@ namespace ModestTree.Zenject
             this.binding = binding;
         }
 
-        public void When(BindingCondition condition)
-        {
-            binding.Condition = condition;
-        }
-
         public void WhenInjectedInto<T>()
         {
             WhenInjectedInto(typeof(T));
@@ -25,7 +20,7 @@ namespace ModestTree.Zenject
         // The receiver is the object being injected, or the class under construction; no receiver never matches.
         public void WhenInjectedInto(params Type[] receivers)
         {
-            When(context =>
+            binding.Condition = context =>
             {
                 if (context.ParentType == null)
                 {
@@ -39,7 +34,7 @@ namespace ModestTree.Zenject
                     }
                 }
                 return false;
-            });
+            };
         }
     }
 }

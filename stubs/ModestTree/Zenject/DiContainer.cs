@@ -9,7 +9,6 @@ namespace ModestTree.Zenject
     {
         readonly Dictionary<Type, List<ContainerBinding>> bindings = new Dictionary<Type, List<ContainerBinding>>();
         readonly Dictionary<Type, object> singles = new Dictionary<Type, object>();
-        readonly HashSet<Type> underConstruction = new HashSet<Type>();
 
         // Nothing is registered until To, ToSingle or ToMethod is called, so an eagerly
         // evaluated argument of those calls sees only the bindings made before it.
@@ -37,14 +36,8 @@ namespace ModestTree.Zenject
 
         public object Resolve(Type contractType, InjectContext context)
         {
-            var ctx = new InjectContext();
+            var ctx = context ?? new InjectContext();
             ctx.MemberType = contractType;
-            if (context != null)
-            {
-                ctx.ParentType = context.ParentType;
-                ctx.MemberName = context.MemberName;
-                ctx.Optional = context.Optional;
-            }
             object value;
             if (!TryResolve(ctx, out value) && !ctx.Optional)
             {
@@ -120,38 +113,15 @@ namespace ModestTree.Zenject
             {
                 return instance;
             }
-            if (!underConstruction.Add(concreteType))
-            {
-                throw new ZenjectResolveException("Circular dependency while constructing " + concreteType.FullName);
-            }
-            try
-            {
-                instance = Construct(concreteType);
-            }
-            finally
-            {
-                underConstruction.Remove(concreteType);
-            }
+            instance = Construct(concreteType);
             singles[concreteType] = instance;
-            try
-            {
-                InjectionHelper.InjectMembers(this, instance);
-            }
-            catch
-            {
-                singles.Remove(concreteType);
-                throw;
-            }
+            InjectionHelper.InjectMembers(this, instance);
             return instance;
         }
 
         object Construct(Type concreteType)
         {
             ConstructorInfo[] constructors = concreteType.GetConstructors();
-            if (concreteType.IsAbstract || constructors.Length == 0)
-            {
-                throw new ZenjectResolveException("Cannot construct " + concreteType.FullName + ": it has no public constructor.");
-            }
             ConstructorInfo chosen = constructors[0];
             foreach (var constructor in constructors)
             {

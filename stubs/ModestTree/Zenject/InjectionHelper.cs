@@ -18,10 +18,6 @@ namespace ModestTree.Zenject
         // object's class and its base classes. An optional member with no binding is left as it is.
         internal static void InjectMembers(DiContainer container, object target)
         {
-            if (container == null || target == null)
-            {
-                throw new ArgumentNullException(container == null ? "container" : "target");
-            }
             Type receiver = target.GetType();
             for (Type type = receiver; type != null; type = type.BaseType)
             {
@@ -36,23 +32,10 @@ namespace ModestTree.Zenject
                 foreach (var property in type.GetProperties(DeclaredMembers))
                 {
                     object value;
-                    if (property.GetIndexParameters().Length > 0
-                        || !TryResolveMember(container, property, property.PropertyType, receiver, out value))
+                    if (TryResolveMember(container, property, property.PropertyType, receiver, out value))
                     {
-                        continue;
+                        property.GetSetMethod(true).Invoke(target, BindingFlags.DoNotWrapExceptions, null, new object[] { value }, null);
                     }
-                    MethodInfo setter = property.GetSetMethod(true);
-                    if (setter != null)
-                    {
-                        setter.Invoke(target, BindingFlags.DoNotWrapExceptions, null, new object[] { value }, null);
-                        continue;
-                    }
-                    FieldInfo backing = type.GetField("<" + property.Name + ">k__BackingField", DeclaredMembers);
-                    if (backing == null)
-                    {
-                        throw new ZenjectResolveException("Cannot inject " + receiver.FullName + "." + property.Name + ": it has no setter.");
-                    }
-                    backing.SetValue(target, value);
                 }
             }
         }
