@@ -2,11 +2,7 @@
 // pointer events itself: a host or test calls the handlers (for example a ScrollRect's drag methods).
 namespace UnityEngine.EventSystems
 {
-    public abstract class UIBehaviour : MonoBehaviour
-    {
-    }
-
-    public class EventSystem : UIBehaviour
+    public class EventSystem : MonoBehaviour
     {
         /// <summary>The first enabled event system becomes current, as in Unity; the game also sets it.</summary>
         public static EventSystem current { get; set; }
@@ -19,7 +15,7 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public abstract class BaseInputModule : UIBehaviour
+    public abstract class BaseInputModule : MonoBehaviour
     {
     }
 
@@ -31,13 +27,8 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
     }
 }

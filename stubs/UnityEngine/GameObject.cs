@@ -16,14 +16,12 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name) : this(name, true) { }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
+        public GameObject(string name, params Type[] components) : this(name)
         {
             foreach (var type in components) AddComponent(type);
         }
 
-        internal GameObject(string name, bool register)
+        public GameObject(string name)
         {
             this.name = name;
             m_IsAsset = Engine.BuildingAssets;

@@ -178,11 +178,10 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
         {
-            var go = new GameObject(source.name, true);
+            var go = new GameObject(source.name);
             go.m_ActiveSelf = source.m_ActiveSelf;
             go.tag = source.tag;
             go.layer = source.layer;
-            go.hideFlags = source.hideFlags;
             map[source] = go;
             map[source.transform] = go.transform;
             var t = go.transform;
