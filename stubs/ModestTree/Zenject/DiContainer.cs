@@ -19,8 +19,7 @@ namespace ModestTree.Zenject
 
         public bool HasBinding<T>()
         {
-            List<ContainerBinding> list;
-            return bindings.TryGetValue(typeof(T), out list) && list.Count > 0;
+            return bindings.ContainsKey(typeof(T));
         }
 
         public T Resolve<T>()
@@ -85,7 +84,7 @@ namespace ModestTree.Zenject
             }
             ContainerBinding matched = null;
             ContainerBinding fallback = null;
-            foreach (var binding in list.ToArray())
+            foreach (var binding in list)
             {
                 if (binding.Condition == null)
                 {
