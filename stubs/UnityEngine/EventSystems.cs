@@ -2,29 +2,20 @@
 // pointer events itself: a host or test calls the handlers (for example a ScrollRect's drag methods).
 namespace UnityEngine.EventSystems
 {
-    public abstract class UIBehaviour : MonoBehaviour
-    {
-    }
-
-    public class EventSystem : UIBehaviour
+    public class EventSystem : MonoBehaviour
     {
         /// <summary>The first enabled event system becomes current, as in Unity; the game also sets it.</summary>
         public static EventSystem current { get; set; }
 
-        public int pixelDragThreshold { get; set; } = 5;
+        public int pixelDragThreshold { get; set; }
 
         void OnEnable()
         {
             if (current == null) current = this;
         }
-
-        void OnDisable()
-        {
-            if (current == this) current = null;
-        }
     }
 
-    public abstract class BaseInputModule : UIBehaviour
+    public abstract class BaseInputModule : MonoBehaviour
     {
     }
 
@@ -36,35 +27,8 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-    }
-
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IBeginDragHandler : IEventSystemHandler
-    {
-        void OnBeginDrag(PointerEventData eventData);
-    }
-
-    public interface IDragHandler : IEventSystemHandler
-    {
-        void OnDrag(PointerEventData eventData);
-    }
-
-    public interface IEndDragHandler : IEventSystemHandler
-    {
-        void OnEndDrag(PointerEventData eventData);
+        public PointerEventData(EventSystem eventSystem) { }
     }
 }
