@@ -68,7 +68,9 @@ namespace UnityEngine
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
         public Vector3 GetPosition(int index) { return m_Positions[index]; }
 
-        public void SetWidth(float start, float end) { }
+        public float startWidth { get; set; }
+        public float endWidth { get; set; }
+        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
     }
 
     public sealed class TextMesh : Component
