@@ -151,10 +151,7 @@ public class CannonTests : SceneTest
         var release = Make<ActionDispatcher>("Release");
         var hold = Engine.CreateAsset(() => new GameObject("Hold").AddComponent<FlingClient>());
         var cannon = MakeCannon(hold, Vector3.zero, c => Set(c, "ReleaseOverride", ListenTo(release)));
-        var cork = new GameObject("Cork");
-        cork.SetActive(false);
-        Set(cork.AddComponent<DestroyOnCannonFire>(), "ListenTo", ListenTo(cannon.OnPlayerEnter));
-        cork.SetActive(true);
+        var cork = Build<DestroyOnCannonFire>(null, "ListenTo", ListenTo(cannon.OnPlayerEnter)).gameObject;
         var player = MakePlayer(new Vector2(0f, 1.5f));
 
         Assert.True(Engine.RunUntil(() => cannon.PlayerInsideCannon.IsEnabled));

@@ -311,12 +311,7 @@ public class ComboTests : SceneTest
     public void IncrementOnActionCountsWithinItsBoundsAndItsRendererEasesTowardIt()
     {
         var source = Make<ActionDispatcher>();
-        var holder = new GameObject("Increment");
-        holder.SetActive(false);
-        var increment = holder.AddComponent<IncrementOnAction>();
-        Set(increment, "ListenTo", new List<IActionDispatcherContainer> { new IActionDispatcherContainer { Result = source } });
-        increment.Increment = 0.4f;
-        holder.SetActive(true);
+        var increment = Build<IncrementOnAction>(null, "ListenTo", ListenTo(source), "Increment", 0.4f);
         var renderer = Make<RendererIncrementOnAction>();
         renderer.Increment = increment;
         renderer.Text = Make<TextMesh>();

@@ -77,11 +77,7 @@ public class LevelLogicTests : SceneTest
     public void BooleanInverterPublishesTheInverseOfItsSourceAndFollowsIt()
     {
         var source = Make<BooleanDispatcher>();
-        var inverterObject = new GameObject("Inverter");
-        inverterObject.SetActive(false);
-        var inverter = inverterObject.AddComponent<BooleanInverter>();
-        Set(inverter, "DispatcherToInvert", new IBooleanDispatcherContainer { Result = source });
-        inverterObject.SetActive(true);
+        var inverter = Build<BooleanInverter>(null, "DispatcherToInvert", new IBooleanDispatcherContainer { Result = source });
         Assert.True(inverter.IsEnabled);
 
         source.SetEnabled(source, true);
