@@ -39,6 +39,14 @@ public static class Program
             cannon = GamePrefabs.Cannon(cannonObject, Engine.CreateAsset(GamePrefabs.TouchClient));
             Part<PhysicsBumper>(root, "Bumper", new Vector3(3f, 12f), 1.5f, false).BumperInfo = BumperData.CreateInstance<BumperData>();
             Part<PhysicsCollectible>(root, "Star", new Vector3(1f, 4f), 1.5f, true).ComboModifiers.Add(new ComboModifierInfo { IncrementScore = 5 });
+            // The camera follows the ball from a target 10 units in front of an object that follows the player.
+            var follow = new GameObject("FollowPlayer").AddComponent<FollowPlayer>();
+            follow.transform.SetParent(root.transform, false);
+            follow.Movement = new CameraConfigDimension(0.2f, Mathf.Infinity);
+            var target = new GameObject("CameraTarget");
+            target.transform.SetParent(follow.transform, false);
+            target.transform.localPosition = new Vector3(0f, 0f, -10f);
+            target.AddComponent<CameraTarget>();
             root.SetActive(true);
         });
         Application.RegisterScene("Boot", () =>
@@ -70,6 +78,7 @@ public static class Program
 
         var body = player.GetComponent<Rigidbody2D>();
         Console.WriteLine("player at " + player.transform.position + ", velocity " + body.velocity);
+        Console.WriteLine("camera at " + Camera.main.transform.position);
         Console.WriteLine("combo total " + Singleton<GameController>.Instance.ComboController.CurrentResult.TotalPoints);
     }
 

@@ -231,13 +231,6 @@ public class CannonTests : SceneTest
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>A camera target that follows a transform from 10 units in front of it.</summary>
-    class Follow : ICameraTargetInfoSource
-    {
-        public Transform Target;
-        public CameraTargetInfo TargetInfo { get { return new CameraTargetInfo { CapturePosition = Target.position - 10f * Vector3.forward }; } }
-    }
-
     [Fact]
     public void PhysicsTeleporterLocksThePlayerAtItsPartnerActivatesItsNodeAndTheCameraJumps()
     {
@@ -252,7 +245,7 @@ public class CannonTests : SceneTest
         to.OtherTeleporter = from;
         var player = MakePlayer(new Vector2(0f, 2f));
         var camera = GameController.Instance.CameraManager.MainCamera;
-        camera.CurrentTargetInfo = new Follow { Target = player.transform };
+        Make<CameraTarget>(null, player.transform).transform.localPosition = new Vector3(0f, 0f, -10f);
 
         Assert.True(Engine.RunUntil(() => player.AreControlOverridesPresent));
         Assert.Same(edge.To, Graph.GetCurrentNode);

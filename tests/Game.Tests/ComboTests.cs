@@ -8,13 +8,6 @@ using Xunit;
 /// </summary>
 public class ComboTests : SceneTest
 {
-    class PermitOnly : MonoBehaviour, IPermissionFilter
-    {
-        public GameObject Permitted;
-        public IPermissionFilter GameInterface { get { return this; } }
-        public bool FilterPermits(GameObject o) { return o == Permitted; }
-    }
-
     public override void Dispose() { Assert.Empty(Engine.Exceptions); base.Dispose(); }
 
     static ComboController Combo { get { return GameController.Instance.ComboController; } }
@@ -52,9 +45,9 @@ public class ComboTests : SceneTest
         var collectible = MakeZone<PhysicsCollectible>(0f);
         collectible.ComboModifiers.Add(new ComboModifierInfo(5));
         collectible.ComboModifiers.Add(new ComboModifierInfo(3));
-        var filter = Make<PermitOnly>();
-        filter.Permitted = ball.gameObject;
-        collectible.Filter.Result = filter;
+        GiveClass(ball, "Hero");
+        GiveClass(stranger, "Rogue");
+        collectible.Filter.Result = Permit("Hero");
         var collected = Make<ActionConsumer>();
         collectible.OnCollected.AddActionConsumer(collected);
 

@@ -218,17 +218,12 @@ public class PlayerTests : SceneTest
         Assert.Equal(-50f, player.Velocity.x, 0.01f);
     }
 
-    class CameraTarget : ICameraTargetInfoSource
-    {
-        public CameraTargetInfo TargetInfo { get; set; }
-    }
-
     [Fact]
     public void ProceduralFlingTeleportFlingsOnceWhenTheCameraReachedItsTargetAndTheLoadIsDone()
     {
         var player = FloatingPlayer();
         var camera = Singleton<GameController>.Instance.CameraManager.MainCamera;
-        camera.CurrentTargetInfo = new CameraTarget { TargetInfo = new CameraTargetInfo { CapturePosition = new Vector3(0f, 4f, -10f) } };
+        Make<CameraTarget>().transform.position = new Vector3(0f, 4f, -10f);
         var teleport = Build<ProceduralFlingTeleport>(null, t => t.Config = ScriptableObject.CreateInstance<FlingHandlerConfig>());
         UseFling(player, teleport, Vector3.zero);
         Engine.Run(30, Dt);

@@ -35,20 +35,22 @@ public abstract class PresentationTest : SceneTest
 
 public class CameraTests : PresentationTest
 {
-    class Target : ICameraTargetInfoSource
-    {
-        public CameraTargetInfo TargetInfo { get; set; }
-    }
-
     [Fact]
     public void MainCameraEasesTowardItsTargetUntilItMatchesAndJumps()
     {
         var camera = GameController.Instance.CameraManager.MainCamera;
-        camera.CurrentTargetInfo = new Target { TargetInfo = new CameraTargetInfo { CapturePosition = new Vector3(6f, 4f, -10f), CaptureEulers = new Vector3(0f, 0f, 30f) } };
+        var target = Make<CameraTarget>();
+        target.transform.position = new Vector3(6f, 4f, -10f);
+        target.transform.eulerAngles = new Vector3(0f, 0f, 30f);
         Engine.Step(0.02f);
         Assert.InRange(camera.transform.position.x, 0.01f, 3f);
         Assert.True(Engine.RunUntil(() => camera.CameraPositionMatchesTarget, 600, 0.02f));
         Assert.Equal(30f, camera.transform.eulerAngles.z, 1);
+        var next = Make<CameraTarget>();
+        target.enabled = false;
+        Assert.Same(next, camera.CurrentTargetInfo);
+        next.enabled = false;
+        Assert.Null(camera.CurrentTargetInfo);
 
         camera.JumpTo(new CameraTargetInfo { CapturePosition = new Vector3(20f, 0f, -10f) });
         Assert.Equal(new Vector3(20f, 0f, -10f), camera.transform.position);

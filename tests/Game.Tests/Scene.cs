@@ -70,6 +70,21 @@ public abstract class SceneTest : IDisposable
         return body.GetComponent<PlayerBehaviour>();
     }
 
+    /// <summary>Gives the body a character class as PlayerStateManager gives a spawned player.</summary>
+    protected static void GiveClass(Component body, string id)
+    {
+        body.gameObject.AddComponent<CharacterGameInterface>().Class = new CharacterClassInfo(id);
+    }
+
+    /// <summary>The game's filter, listing the one character class.</summary>
+    protected static CharacterClassFilter Permit(string id)
+    {
+        var filter = Make<CharacterClassFilter>();
+        filter.Classes.Add(ScriptableObject.CreateInstance<CharacterClass>());
+        filter.Classes[0].name = id;
+        return filter;
+    }
+
     /// <summary>A world zone under "Data/WorldZones/id".</summary>
     protected static WorldZone MakeWorld(string id)
     {

@@ -13,17 +13,6 @@ using Xunit;
 /// </summary>
 public class StoreTests : SceneTest
 {
-    /// <summary>What a world's or a pack's scene object tells the dispatchers below it.</summary>
-    public class Source : MonoBehaviour, IWorldZoneSource, ICostumePackSource
-    {
-        public WorldZone World;
-        public CostumePack Pack;
-        public WorldZone WorldZone { get { return World; } }
-        public CostumePack CostumePack { get { return Pack; } }
-        IWorldZoneSource GameInterfaceSource<IWorldZoneSource>.GameInterface { get { return this; } }
-        ICostumePackSource GameInterfaceSource<ICostumePackSource>.GameInterface { get { return this; } }
-    }
-
     public override void Dispose()
     {
         var thrown = Engine.Exceptions.ToList();
@@ -63,9 +52,9 @@ public class StoreTests : SceneTest
     [Fact]
     public void DispatchersFollowTheAvailabilityOfTheirParentsWorldPackAndTheGoldenTicket()
     {
-        var source = Make<Source>();
+        var source = Make<WorldZoneSource>();
         source.World = World("Pier", WorldZoneAvailability.AvailableOnlyByPurchase);
-        source.Pack = Pack("Pirates", CostumePackPurchaseMode.MustPurchase, source.World);
+        source.gameObject.AddComponent<CostumePackSource>().Pack = Pack("Pirates", CostumePackPurchaseMode.MustPurchase, source.World);
         var worldForSale = Under<WorldAvailabilityDispatcher>(source);
         worldForSale.AvailabilityMode = PinballWorldAvailability.AvailableForPurchase;
         var worldUnlocked = Under<WorldUnlockedDispatcher>(source, FlagDispatcherMode.FreshlyUnlocked);
@@ -188,7 +177,7 @@ public class StoreTests : SceneTest
 
     static PurchaseCostumePackFlingHandler PackHandler(CostumePack pack, Action<FlingResult> onFling)
     {
-        var source = Make<Source>();
+        var source = Make<CostumePackSource>();
         source.Pack = pack;
         var handler = Make<PurchaseCostumePackFlingHandler>("Client", source.transform);
         handler.OnFling += r => onFling(r);

@@ -36,8 +36,8 @@ public abstract class ZoneTest : SceneTest
 
     protected static IVectorFieldContainer Field(float x, float y)
     {
-        var field = Make<ConstantField>();
-        field.Value = new Vector2(x, y);
+        var field = Make<ConstantVectorField>();
+        field.Vector = new Vector2(x, y);
         return new IVectorFieldContainer { Result = field };
     }
 
@@ -51,18 +51,6 @@ public abstract class ZoneTest : SceneTest
     protected static void Near(float expected, float actual) { Assert.InRange(actual, expected - 1e-3f, expected + 1e-3f); }
 
     protected static void Near(Vector2 expected, Vector2 actual) { Assert.True((expected - actual).magnitude < 1e-3f, expected + " != " + actual); }
-}
-
-public class ConstantField : MonoBehaviour, IVectorField
-{
-    public Vector2 Value;
-    public Vector2 VectorAtPosition(Vector2 position) { return Value; }
-}
-
-public class NameFilter : MonoBehaviour, IPermissionFilter
-{
-    public bool FilterPermits(GameObject o) { return o.name == "Permitted"; }
-    public IPermissionFilter GameInterface { get { return this; } }
 }
 
 public class BumperTests : ZoneTest
@@ -291,13 +279,13 @@ public class SensorTests : ZoneTest
         var filtered = go.AddComponent<FilteredPlayerActionDispatcher>();
         var source = new IPlayerActionDispatcherContainer { Result = sensor.PlayerIsInContact };
         Set(filtered, "ListenTo", new List<IPlayerActionDispatcherContainer> { source });
-        filtered.Filter = new IPermissionFilterContainer { Result = go.AddComponent<NameFilter>() };
+        filtered.Filter = new IPermissionFilterContainer { Result = Permit("Hero") };
         go.SetActive(true);
         var actions = Make<PlayerActionConsumer>();
         filtered.AddPlayerActionConsumer(actions);
         Player(0f, 0.5f);
         var permitted = Player(0f, -0.5f);
-        permitted.name = "Permitted";
+        GiveClass(permitted, "Hero");
 
         Engine.Run(2, Dt);
         var action = actions.ConsumableActions.Single();
