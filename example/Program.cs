@@ -37,6 +37,9 @@ public static class Program
             var cannonObject = new GameObject("Cannon");
             cannonObject.transform.SetParent(root.transform, false);
             cannon = GamePrefabs.Cannon(cannonObject, Engine.CreateAsset(GamePrefabs.TouchClient));
+            // The checkpoint's spawner: the cannon spawns the player when the saved checkpoint is this one.
+            cannonObject.AddComponent<LevelCheckpointSource>().Checkpoint = checkpoint;
+            cannonObject.AddComponent<CheckpointSpawner>();
             Part<PhysicsBumper>(root, "Bumper", new Vector3(3f, 12f), 1.5f, false).BumperInfo = BumperData.CreateInstance<BumperData>();
             Part<PhysicsCollectible>(root, "Star", new Vector3(1f, 4f), 1.5f, true).ComboModifiers.Add(new ComboModifierInfo { IncrementScore = 5 });
             // The camera follows the ball from a target 10 units in front of an object that follows the player.
@@ -57,13 +60,8 @@ public static class Program
         Application.LoadLevel("Boot");
         Engine.RunUntil(() => cannon != null && !GameObject.Find("InteremSetting"));
 
-        var states = Singleton<GameController>.Instance.PlayerStateManager;
-        if (states.ShouldSpawn(checkpoint))
-        {
-            cannon.SpawnPlayer(states);
-        }
         Engine.Run(10);
-        var player = (PlayerBehaviour)states.MainPlayer;
+        var player = (PlayerBehaviour)Singleton<GameController>.Instance.PlayerStateManager.MainPlayer;
 
         // A touch that starts on the ball, drags down and away, then lets go.
         var start = Camera.main.WorldToScreenPoint(player.transform.position);

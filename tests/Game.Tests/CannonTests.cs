@@ -58,17 +58,6 @@ public class CannonTests : SceneTest
         return angle;
     }
 
-    /// <summary>A character class with its body art, chosen in the profile, so the player state manager can spawn.</summary>
-    static CharacterClassInfo ChooseClass()
-    {
-        var hero = ScriptableObject.CreateInstance<CharacterClass>();
-        hero.name = "Hero";
-        Resources.Register("Data/CharacterClasses/Hero", hero);
-        Resources.RegisterPrefab("Characters/PlayerBodyArt/Hero", () => new GameObject("HeroArt"));
-        PlayerProfileManager.Instance.Current.SetCurrentClass("Hero");
-        return GameVarDatabase.CharacterClassForId("Hero");
-    }
-
     /// <summary>An edge of the scene graph under "Data/SceneGraph"; the test sets its ends.</summary>
     static SceneEdge MakeEdge(string name, bool fade, bool bidirectional)
     {

@@ -85,6 +85,17 @@ public abstract class SceneTest : IDisposable
         return filter;
     }
 
+    /// <summary>A character class with its body art, chosen in the profile, so the player state manager can spawn.</summary>
+    protected static CharacterClassInfo ChooseClass()
+    {
+        var hero = ScriptableObject.CreateInstance<CharacterClass>();
+        hero.name = "Hero";
+        Resources.Register("Data/CharacterClasses/Hero", hero);
+        Resources.RegisterPrefab("Characters/PlayerBodyArt/Hero", () => new GameObject("HeroArt"));
+        PlayerProfileManager.Instance.Current.SetCurrentClass("Hero");
+        return GameVarDatabase.CharacterClassForId("Hero");
+    }
+
     /// <summary>A world zone under "Data/WorldZones/id".</summary>
     protected static WorldZone MakeWorld(string id)
     {
