@@ -32,9 +32,7 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            var o = other as Object;
-            if (o == null && other != null) return false;
-            return this == o;
+            return ReferenceEquals(this, other);
         }
 
         public override int GetHashCode()

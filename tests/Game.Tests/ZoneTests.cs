@@ -247,6 +247,12 @@ public class PassThruAndFlingZoneTests : ZoneTest
         Leave(player);
         Engine.Run(3, Dt);
         Assert.False(player.IsAbleToFling);
+
+        var gone = Player(0f, 0f);
+        Engine.Run(2, Dt);
+        Object.DestroyImmediate(gone.gameObject);
+        zone.enabled = false;
+        Assert.Empty(Engine.Exceptions);
     }
 }
 
