@@ -80,14 +80,16 @@ public static class GamePrefabs
 	/// A scene-edge teleporter: a cannon that holds an arriving player for a touch fling, and whose
 	/// client generator is the teleporter's end. The fader's end is a second cannon beside it, which
 	/// holds the leaving player while the screen fades: a player arriving in the cannon of the end
-	/// would set the fade off again at once.
+	/// would set the fade off again at once. Both are children of the root, so the arrival cannon's
+	/// aim does not move the way out.
 	/// </summary>
 	static GameObject Teleport(string name, Type teleporterType, string generatorField)
 	{
 		var root = new GameObject(name);
-		var cannon = Cannon(root, TouchClient());
+		bool fades = teleporterType == typeof(TeleporterSceneNodeFader);
+		var cannon = Cannon(fades ? new GameObject("In").SetParentOf(root) : root, TouchClient());
 		var end = cannon;
-		if (teleporterType == typeof(TeleporterSceneNodeFader))
+		if (fades)
 		{
 			end = Cannon(new GameObject("Out").SetParentOf(root), new GameObject("HoldClient").AddComponent<FlingClient>());
 			end.transform.localPosition = new Vector3(3f, 0f, 0f);

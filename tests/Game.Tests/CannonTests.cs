@@ -290,6 +290,14 @@ public class CannonTests : SceneTest
         var cannon = far.GetComponentInChildren<Cannon>();
         Assert.Equal((Vector2)cannon.transform.position, (Vector2)arrived.transform.position);
         Assert.True(cannon.PlayerInsideCannon.IsEnabled);
+        var at = Camera.main.WorldToScreenPoint(cannon.transform.position); // a touch drags down from the ball: the cannon aims up
+        Input.SetTouches(new Touch { phase = TouchPhase.Began, position = at });
+        Engine.Step(0.02f);
+        Input.SetTouches(new Touch { phase = TouchPhase.Moved, position = at - new Vector3(0f, 40f, 0f) });
+        Engine.Run(5, 0.02f);
+        Input.SetTouches();
+        Assert.Equal(90f, cannon.Angle, 1);
+        Assert.Equal(new Vector2(33f, 0f), (Vector2)far.GetComponentsInChildren<Cannon>()[1].transform.position);
         Assert.False(Singleton<FadeManager>.Instance.IsFaded);
         Assert.Empty(Object.FindObjectsOfType<PendingFadeRespawn>());
         Assert.Empty(Engine.Exceptions);
