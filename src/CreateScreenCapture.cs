@@ -65,6 +65,7 @@ public class CreateScreenCapture : MonoBehaviour
 
     void ConsumeActions()
     {
+        Consumer.ConsumeActions();
         this.RescheduleCoroutine("ScheduleTrigger");
     }
 
@@ -115,6 +116,7 @@ public class CreateScreenCapture : MonoBehaviour
             // release camera canvas when photo capture is disabled
             if (canvas != null)
             {
+                Destroy(canvas);
                 canvas = null;
             }
 

@@ -235,6 +235,11 @@ public class MenuTests : MenuTest
         Engine.Run(2, Dt);
         Assert.Null(GameObject.Find("AnnBooth(Clone)"));
         Assert.Null(GameObject.Find("CyBooth(Clone)"));
+        Assert.Null(GameObject.Find("CameraCanvas(Clone)"));
+
+        signal.SetEnabled(signal, true);
+        Engine.Run(2, Dt);
+        Assert.NotNull(GameObject.Find("AnnBooth(Clone)"));
         Assert.Empty(Engine.Exceptions);
     }
 }
