@@ -8,6 +8,7 @@ using System.Linq;
 public class MasterAudioSoundtrackManager : Singleton<MasterAudioSoundtrackManager>
 {
 	List<PlaylistHandle> handles = new List<PlaylistHandle>();
+	SoundtrackObject playing;
 
 	/// <summary>
 	/// The playlist of the winning handle; null while no handle is live.
@@ -27,5 +28,21 @@ public class MasterAudioSoundtrackManager : Singleton<MasterAudioSoundtrackManag
 	internal void RemoveHandle(PlaylistHandle handle)
 	{
 		handles.Remove(handle);
+	}
+
+	/// <summary>
+	/// Starts the winning playlist through Master Audio when the winner changes; stops it while no
+	/// handle is live.
+	/// </summary>
+	void Update()
+	{
+		SoundtrackObject winner = CurrentPlaylist;
+		if (winner == playing)
+			return;
+		playing = winner;
+		if (winner != null)
+			MasterAudio.StartPlaylist(winner.name);
+		else
+			MasterAudio.StopPlaylist();
 	}
 }

@@ -1,5 +1,6 @@
 // Stand-in of Master Audio (Dark Tonic's audio manager): no sound is made; it keeps which sound
-// groups play on which transform, from PlaySound3DAtTransform until StopSoundGroupOfTransform.
+// groups play on which transform, from PlaySound3DAtTransform until StopSoundGroupOfTransform, and
+// which playlist plays, from StartPlaylist until StopPlaylist.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,6 +9,19 @@ public class MasterAudio : MonoBehaviour
     static readonly Dictionary<Transform, List<string>> s_Playing = new Dictionary<Transform, List<string>>();
 
     public static bool AppIsShuttingDown { get; set; }
+
+    /// <summary>The name of the playlist playing; null while none plays.</summary>
+    public static string PlaylistPlaying { get; private set; }
+
+    public static void StartPlaylist(string playlistName)
+    {
+        PlaylistPlaying = playlistName;
+    }
+
+    public static void StopPlaylist()
+    {
+        PlaylistPlaying = null;
+    }
 
     public static void PlaySound3DAtTransform(string sType, Transform sourceTrans)
     {

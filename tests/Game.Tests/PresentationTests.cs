@@ -355,22 +355,25 @@ public class AudioTests : PresentationTest
     }
 
     [Fact]
-    public void PlaylistOverridesHoldTheirPlaylistWhileEnabledAndTheHighestPriorityPlays()
+    public void PlaylistOverridesPlayTheHighestPriorityPlaylistWhileEnabledAndStopItWithoutOne()
     {
         var calm = ScriptableObject.CreateInstance<SoundtrackObject>();
         var boss = ScriptableObject.CreateInstance<SoundtrackObject>();
+        calm.name = "Calm";
+        boss.name = "Boss";
         var low = Build<DefaultPlaylistOverride>(null, "Soundtrack", calm, "priority", 1f);
         var high = Build<DefaultPlaylistOverride>(null, "Soundtrack", boss, "priority", 5f);
-        var manager = Singleton<MasterAudioSoundtrackManager>.Instance;
-        Engine.Step(0.02f);
-        Assert.Same(boss, manager.CurrentPlaylist);
+        Engine.Run(2, 0.02f);
+        Assert.Equal("Boss", MasterAudio.PlaylistPlaying);
         high.enabled = false;
-        Assert.Same(calm, manager.CurrentPlaylist);
+        Engine.Step(0.02f);
+        Assert.Equal("Calm", MasterAudio.PlaylistPlaying);
         high.enabled = true;
-        Assert.Same(boss, manager.CurrentPlaylist);
+        Engine.Step(0.02f);
+        Assert.Equal("Boss", MasterAudio.PlaylistPlaying);
         Object.Destroy(high.gameObject);
         low.enabled = false;
-        Engine.Step(0.02f);
-        Assert.Null(manager.CurrentPlaylist);
+        Engine.Run(2, 0.02f);
+        Assert.Null(MasterAudio.PlaylistPlaying);
     }
 }
