@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A node of the world map. It registers with the WorldMapNodeEventManager above it, which listens
-/// to its tap events (raised by whatever taps the node), and is highlighted while a selection
+/// to its tap events (raised by Tap and Untap, which its button calls), and is highlighted while a selection
 /// handle lives.
 /// </summary>
 public class WorldMapNodeController : MonoBehaviour
@@ -28,6 +28,19 @@ public class WorldMapNodeController : MonoBehaviour
 			SelectionManager = selectionObject.AddComponent<BooleanHandleManager>();
 		}
 		return SelectionManager.CreateHandle();
+	}
+
+	/// <summary>
+	/// Called by the node's button click: raises OnTapSelection with this node.
+	/// </summary>
+	public void Tap()
+	{
+		OnTapSelection.Invoke(this);
+	}
+
+	public void Untap()
+	{
+		OnUntapSelection.Invoke(this);
 	}
 
 	void OnEnable()

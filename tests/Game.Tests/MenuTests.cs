@@ -133,9 +133,10 @@ public class MenuTests : MenuTest
         root.SetActive(true);
         System.Func<int, bool> selected = i => nodes[i].IsSelected.Parent.GetBool("Selected");
 
-        nodes[0].OnTapSelection.Invoke(nodes[0]);
-        nodes[1].OnTapSelection.Invoke(nodes[1]);
-        nodes[0].OnUntapSelection.Invoke(nodes[0]);
+        var taps = nodes.Select(n => Wire(n, n.Tap)).ToArray();
+        taps[0].onClick.Invoke();
+        taps[1].onClick.Invoke();
+        nodes[0].Untap();
         map.ScrollRect.onValueChanged.Invoke(Vector2.one);
         Engine.Step(Dt);
         Assert.False(selected(0));
