@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -25,7 +26,7 @@ public static class GamePrefabs
 		Resources.RegisterPrefab("Prefabs/FadeTeleport", () => Teleport("FadeTeleport", typeof(TeleporterSceneNodeFader), "TeleportOut"));
 		Resources.RegisterPrefab("Prefabs/CameraCanvas", () => new GameObject("CameraCanvas", typeof(Canvas)));
 		Resources.RegisterPrefab("Prefabs/PictureLens", () => new GameObject("PictureLens", typeof(Canvas), typeof(Image)));
-		Resources.RegisterPrefab("Prefabs/DebugCanvas", () => new GameObject("DebugCanvas", typeof(Canvas)));
+		Resources.RegisterPrefab("Prefabs/DebugCanvas", DebugCanvas);
 	}
 
 	static GameObject MainCamera()
@@ -127,6 +128,36 @@ public static class GamePrefabs
 		((IFlingHandlerContainer)Get(client, "flingHandler")).Result = handler;
 		((IAngleSourceContainer)Get(client, "AngleSource")).Result = handler;
 		return client;
+	}
+
+	/// <summary>
+	/// The debug tools: a toggle whose button flips the DebugOn flag of the canvas's animator, which
+	/// shows and hides the tools object, and in that object a button for each tool, wired to its
+	/// click method; the loading test keys work on the canvas.
+	/// </summary>
+	static GameObject DebugCanvas()
+	{
+		var canvas = new GameObject("DebugCanvas", typeof(Canvas), typeof(Animator), typeof(TestForLoading));
+		var toggle = Tool<DebugToggle>(canvas, "DebugToggle", t => t.Clicked);
+		toggle.debugTools = new GameObject("DebugTools").SetParentOf(canvas);
+		toggle.debugOn = new AnimParameterSelector { Parent = canvas.GetComponent<Animator>(), Name = "DebugOn" };
+		Tool<GiveChargeOnClick>(toggle.debugTools, "GiveCharge", t => t.Clicked);
+		Tool<GiveInfinitFlingsOnClick>(toggle.debugTools, "InfiniteFlings", t => t.Clicked);
+		Tool<UlockAll>(toggle.debugTools, "UnlockAll", t => t.Click);
+		Tool<FinishLevels>(toggle.debugTools, "FinishLevels", t => t.Click);
+		Tool<FinishIntro>(toggle.debugTools, "FinishIntro", t => t.OnClick);
+		Tool<ZeroAdTimer>(toggle.debugTools, "ZeroAdTimer", t => t.ZeroTimer);
+		return canvas;
+	}
+
+	/// <summary>
+	/// A child with the component and a button whose click the editor wires to the component's method.
+	/// </summary>
+	static T Tool<T>(GameObject parent, string name, Func<T, UnityAction> click) where T : Component
+	{
+		var tool = Child<T>(parent, name);
+		tool.gameObject.AddComponent<Button>().onClick.AddPersistentListener(click(tool));
+		return tool;
 	}
 
 	static T Child<T>(GameObject parent, string name) where T : Component

@@ -1,8 +1,10 @@
-// Stand-in of the Unity engine: UnityEvent and UnityAction. There is no editor to wire persistent
-// calls, so listeners come only from AddListener; they are not serialized, so a clone made by
-// Instantiate starts without the original's listeners, as in Unity.
+// Stand-in of the Unity engine: UnityEvent and UnityAction. A prefab built in code wires a call to a
+// method of one of its components with AddPersistentListener, as the editor does: the call is
+// serialized with the event, so a clone made by Instantiate calls its own copy of the component.
+// Listeners from AddListener are not serialized, so a clone starts without them, as in Unity.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -25,10 +27,28 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
+        List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        [Serializable]
+        class PersistentCall
+        {
+            public Object m_Target;
+            public string m_MethodName;
+        }
+
         public void AddListener(UnityAction call) { AddCall(call); }
 
+        /// <summary>The editor's wiring of the event to a method of a component.</summary>
+        public void AddPersistentListener(UnityAction call)
+        {
+            m_PersistentCalls.Add(new PersistentCall { m_Target = (Object)call.Target, m_MethodName = call.Method.Name });
+        }
+
+        /// <summary>The persistent calls go first, as in Unity, then the listeners added at run time.</summary>
         public void Invoke()
         {
+            foreach (var p in m_PersistentCalls)
+                p.m_Target.GetType().GetMethod(p.m_MethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(p.m_Target, null);
             foreach (UnityAction call in Calls) call();
         }
     }

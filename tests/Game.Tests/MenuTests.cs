@@ -269,10 +269,12 @@ public class DebugToolTests : MenuTest
     }
 
     [Fact]
-    public void GiveChargeAddsToTheCombo()
+    public void DebugCanvasPrefabsButtonsCallItsOwnToolsAndGiveChargeAddsToTheCombo()
     {
-        var charge = Make<GiveChargeOnClick>();
-        Wire(charge, charge.Clicked).onClick.Invoke();
+        var canvas = (GameObject)Object.Instantiate(Resources.Load("Prefabs/DebugCanvas"));
+        canvas.transform.Find("DebugToggle").GetComponent<Button>().onClick.Invoke();
+        Assert.True(canvas.GetComponent<Animator>().GetBool("DebugOn"));
+        canvas.transform.Find("DebugTools/GiveCharge").GetComponent<Button>().onClick.Invoke();
         Assert.Equal(10, GameController.Instance.ComboController.CurrentResult.TotalPoints);
     }
 
