@@ -23,7 +23,7 @@ public class CameraController : MonoBehaviour
 
 	public bool CameraPositionMatchesTarget
 	{
-		get { return CurrentTargetInfo == null || transform.position == TargetHeading.CameraPosition; }
+		get { return CurrentTargetInfo == null || Vector3.Distance(transform.position, TargetHeading.CameraPosition) < 0.01f; }
 	}
 
 	CameraHeading TargetHeading

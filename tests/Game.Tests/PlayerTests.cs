@@ -223,7 +223,7 @@ public class PlayerTests : SceneTest
     {
         var player = FloatingPlayer();
         var camera = Singleton<GameController>.Instance.CameraManager.MainCamera;
-        Make<CameraTarget>().transform.position = new Vector3(0f, 4f, -10f);
+        Make<CameraTarget>().transform.position = new Vector3(300f, 4f, -10f);
         var teleport = Build<ProceduralFlingTeleport>(null, t => t.Config = ScriptableObject.CreateInstance<FlingHandlerConfig>());
         UseFling(player, teleport, Vector3.zero);
         Engine.Run(30, Dt);
