@@ -181,14 +181,22 @@ public class Cannon : MonoBehaviour, GameInterfaceSource<IReceiver>, IAngle, IPl
 
 			for (int i = 0, iend = Generators.Count; i < iend; ++i)
 			{
-				Generators[i].Generator.IsActive.SetEnabled(this, false);
+				if (Generators[i].Generator != null)
+				{
+					Generators[i].Generator.IsActive.SetEnabled(this, false);
+				}
 			}
 
 			return;
 		}
 
-		// Prune players whose objects were destroyed before any per-client work, so nothing below
+		// Players whose objects were destroyed are ejected, which removes their fling client and
+		// turns the inside signal off, then pruned before any per-client work, so nothing below
 		// touches a dead key; the dictionary is rebuilt, not edited in place.
+		foreach (KeyValuePair<IPlayer, ClientInfo> client in CurrentClients.Where(o => o.Key.HasBeenDestroyed))
+		{
+			EjectPlayer(client.Key, client.Value);
+		}
 		CurrentClients = CurrentClients
 			.Where(o => !o.Key.HasBeenDestroyed)
 			.ToDictionary(pair => pair.Key, pair => pair.Value);

@@ -44,6 +44,11 @@ public class CreateScreenCapture : MonoBehaviour
         ScreenshotManager.ScreenshotFinishedSaving += ScreenshotSaved;       
     }
 
+    void OnDestroy()
+    {
+        ScreenshotManager.ScreenshotFinishedSaving -= ScreenshotSaved;
+    }
+
     void Awake()
     {
         // The consumer is built in Awake, which runs before OnEnable, so OnEnable can attach the

@@ -356,7 +356,7 @@ public static class CurvyExtensionUtility
         {
             if (toModify == null)
                 toModify = new AnimationCurve();
-            toModify.keys = source.keys;
+            toModify.keys = source != null ? source.keys : new Keyframe[0];
             hasBeenModified = true;
         }
     }

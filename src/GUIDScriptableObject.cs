@@ -25,7 +25,7 @@ public class GUIDScriptableObject : Regenerator<UniqueID>
     /// </summary>
     public override bool UpdateInfo(UniqueID newInfo)
     {
-        if (id == null)
+        if (string.IsNullOrEmpty(id))
         {
             CalculateId();
             return true;
@@ -36,7 +36,7 @@ public class GUIDScriptableObject : Regenerator<UniqueID>
 
     private void CalculateId()
     {
-        if (id == null)
+        if (string.IsNullOrEmpty(id))
         {
             // Uniques exists only for this process, so it checks against IDs created in this
             // session, not against IDs already saved in other assets.

@@ -98,6 +98,12 @@ public class PhysicsAccelerationAlongSplineZone : MonoBehaviour {
             // Force is chosen so that, over one step, the velocity component along the tangent
             // becomes baseVel times ratio.
             Vector2 stillForce = (baseVel * (ratio - 1.0f) / Time.deltaTime) * player.Mass;
+            if (velocity <= 0)
+            {
+                // At rest or moving backwards there is no speed to scale: the step's change is added
+                // along the tangent, up to MaxVelocity, and never pushes the ball further back.
+                stillForce = (dir * (Mathf.Clamp(velocity + actualDelta, velocity, MaxVelocity) - velocity) / Time.deltaTime) * player.Mass;
+            }
             Vector2 towardsForce = Spline.InterpolateFast(t) - player.Position;
             float distance = towardsForce.magnitude;
 

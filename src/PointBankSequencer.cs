@@ -164,6 +164,13 @@ public class PointBankSequencer : MonoBehaviour
 	{
 		CurrentBankIndex++;
 		
+		// Null and already filled banks are skipped; if none is left, CurrentBank keeps the last
+		// bank.
+		while (CurrentBankIndex < Banks.Count && (Banks[CurrentBankIndex] == null || Banks[CurrentBankIndex].IsFilled.IsEnabled))
+		{
+			CurrentBankIndex++;
+		}
+		
 		if (CurrentBankIndex == Banks.Count)
 		{
 			OnCompleteDispatcher.SetEnabled(this, true);
@@ -171,13 +178,6 @@ public class PointBankSequencer : MonoBehaviour
 		else
 		{
 			OnCompleteDispatcher.SetEnabled(this, false);
-		}
-		
-		// Null and already filled banks are skipped; if none is left, CurrentBank keeps the last
-		// bank.
-		while (CurrentBankIndex < Banks.Count && (Banks[CurrentBankIndex] == null || Banks[CurrentBankIndex].IsFilled.IsEnabled))
-		{
-			CurrentBankIndex++;
 		}
 		if (CurrentBankIndex < Banks.Count)
 		{

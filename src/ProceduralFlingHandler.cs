@@ -64,19 +64,26 @@ public class ProceduralFlingHandler : MonoBehaviour, IFlingHandler, IParameteriz
 		{
 			return canDrag;
 		}
-		// Enabling drag with AutomaticDrag on starts the charge loop; the loop ends by itself once
-		// canDrag becomes false.
+		// Enabling drag starts the charge loop, and with AutomaticDrag on a touch too; the loop ends
+		// by itself once canDrag becomes false, which cancels a drag in progress.
 		set
 		{
 			if (canDrag != value)
 			{
 				canDrag = value;
 				
-				if (canDrag && AutomaticDrag)
+				if (canDrag)
 				{
-					StartTouch();
+					if (AutomaticDrag)
+					{
+						StartTouch();
+					}
 					
 					this.RescheduleCoroutine("ScheduleTrigger");
+				}
+				else
+				{
+					CancelDrag();
 				}
 			}
 		}

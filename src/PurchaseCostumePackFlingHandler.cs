@@ -11,6 +11,7 @@ using ModestTree.Zenject;
 public class PurchaseCostumePackFlingHandler : MonoBehaviour, IFlingHandler
 {
     private bool canDrag;
+    private BooleanHandle handle;
     public ICostumePackSourceContainer CostumePackOverride = new ICostumePackSourceContainer();
 
     [CostumeBuyModalPrefabInjection]
@@ -60,6 +61,12 @@ public class PurchaseCostumePackFlingHandler : MonoBehaviour, IFlingHandler
                 else
                 {
                     StopCoroutine("TryPurchase");
+                    // A lookup or purchase still pending leaves its loading handle, released here.
+                    if (handle != null)
+                    {
+                        handle.DestroyHandle();
+                        handle = null;
+                    }
                 }
             }
         }
@@ -84,7 +91,6 @@ public class PurchaseCostumePackFlingHandler : MonoBehaviour, IFlingHandler
     IEnumerator TryPurchase()
     {
         Exception error = null;
-        BooleanHandle handle = null;
 
         if (CostumePackOverride.Result == null || CostumePackOverride.Result.CostumePack == null) {
             // No pack means no OnFling event, so the caller is never answered in this case.

@@ -40,7 +40,7 @@ public class RendererIncrementOnAction : MonoBehaviour
 		
 		// The rate curve is sampled with the raw value's position between Minimum and Maximum, not
 		// the smoothed one.
-		if (ModulateRate != null)
+		if (ModulateRate != null && Increment != null)
 		{
 			ModulateRate.speed = ModulateRateScale * ModulateRateCurve.Evaluate(Mathf.InverseLerp(Increment.Minimum, Increment.Maximum, Increment.CurrentValue));
 		}

@@ -194,9 +194,12 @@ public class SceneGraphManager : MonoBehaviour
         }
       }
     }
-    // Saved info for the node is used once and then cleared, so a later reload without a new sleep
-    // starts from the null surrogate.
-    Serializer.ClearInfos(node.SceneToLoad.RuntimePath);
+    // Saved info for the node is used once and cleared when the last of its roots to wake has woken,
+    // so a later reload without a new sleep starts from the null surrogate.
+    if (ByNode[node].Roots.Values.Count(r => !r.HasWokenUp) <= 1)
+    {
+      Serializer.ClearInfos(node.SceneToLoad.RuntimePath);
+    }
   }
 
   /// <summary>
@@ -500,6 +503,7 @@ public class SceneGraphManager : MonoBehaviour
     if (IsAsyncLoading())
     {
       TriggerLoad();
+      UpdateCurrentOp();
     }
   }
 

@@ -221,6 +221,25 @@ public class CannonTests : SceneTest
     }
 
     [Fact]
+    public void ACannonLetsGoOfAPlayerDestroyedInsideItAndPassesOverAnEmptyGeneratorEntry()
+    {
+        var cannon = MakeCannon(ClientPrefab(Make<ActionDispatcher>()), Vector3.zero, c =>
+        {
+            var empty = Activator.CreateInstance(typeof(Cannon).GetNestedType("CannonClientGeneratorInfo", BindingFlags.NonPublic));
+            Set(empty, "Filter", new IPermissionFilterContainer());
+            ((IList)Get(c, "Generators")).Insert(0, empty);
+        });
+        Engine.Step(0.02f);
+        var player = MakePlayer(new Vector2(0f, 1.5f));
+        Assert.True(Engine.RunUntil(() => cannon.PlayerInsideCannon.IsEnabled));
+        Object.Destroy(player.gameObject);
+        Engine.Run(2, 0.02f);
+        Assert.False(cannon.PlayerInsideCannon.IsEnabled);
+        Assert.Null(cannon.GetComponentInChildren<FlingClient>());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void PhysicsTeleporterLocksThePlayerAtItsPartnerActivatesItsNodeAndTheCameraJumps()
     {
         PhysicsTeleporter from = null, to = null;

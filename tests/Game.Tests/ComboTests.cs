@@ -277,6 +277,21 @@ public class ComboTests : SceneTest
     }
 
     [Fact]
+    public void ASequenceCompletesWhenTheBankFilledInPlayLeavesOnlyFilledBanks()
+    {
+        var factory = MakeBankFactory();
+        PlayerProfileManager.Instance.Current.UnlockProgressMarker("Bank2");
+        Combo.ModifyCombo(new ComboModifierInfo(12));
+        Engine.Run(2, 0.02f);
+        var sequencer = factory.GetComponentInChildren<PointBankSequencer>();
+        Assert.False(((BooleanDispatcher)Get(sequencer, "OnCompleteDispatcher")).IsEnabled);
+
+        Deposit(factory);
+        Assert.True(PlayerProfileManager.Instance.Current.CheckFlag("Bank1"));
+        Assert.True(((BooleanDispatcher)Get(sequencer, "OnCompleteDispatcher")).IsEnabled);
+    }
+
+    [Fact]
     public void RendererPointBankShowsTheCurrentBanksRemainingPointsAndState()
     {
         var factory = MakeBankFactory();
@@ -310,6 +325,7 @@ public class ComboTests : SceneTest
         renderer.Text = Make<TextMesh>();
         renderer.NumDecimalPoints = 1;
         Set(renderer, "Smoothing", new CameraConfigDimension(0.1f, 100f));
+        Make<RendererIncrementOnAction>().ModulateRate = Make<Animator>();
 
         source.Dispatch(source);
         source.Dispatch(source);

@@ -24,6 +24,16 @@ public abstract class MenuTest : SceneTest
         return new AnimParameterSelector { Parent = go.AddComponent<Animator>(), Name = name };
     }
 
+    /// <summary>What the game logs while the frames run.</summary>
+    protected static string LogOf(int frames)
+    {
+        var log = new StringWriter();
+        var console = System.Console.Out;
+        System.Console.SetOut(log);
+        try { Engine.Run(frames, Dt); } finally { System.Console.SetOut(console); }
+        return log.ToString();
+    }
+
     protected static T Asset<T>(string path) where T : ScriptableObject
     {
         var asset = ScriptableObject.CreateInstance<T>();
@@ -241,6 +251,11 @@ public class MenuTests : MenuTest
         signal.SetEnabled(signal, true);
         Engine.Run(2, Dt);
         Assert.NotNull(GameObject.Find("AnnBooth(Clone)"));
+
+        Object.Destroy(booth);
+        Engine.Step(Dt);
+        button.Clicked();
+        Assert.DoesNotContain("screenshot finished saving", LogOf(2));
         Assert.Empty(Engine.Exceptions);
     }
 }
@@ -349,11 +364,7 @@ public class DebugToolTests : MenuTest
         var edge = inspector.gameObject.AddComponent<EdgeCollider2D>();
         edge.points = new[] { Vector2.zero, Vector2.right, Vector2.one };
         inspector.Collider = edge;
-        var log = new StringWriter();
-        var console = System.Console.Out;
-        System.Console.SetOut(log);
-        try { Engine.Run(2, Dt); } finally { System.Console.SetOut(console); }
-        Assert.Equal("2\n2\n", log.ToString().Replace("\r", ""));
+        Assert.Equal("2\n2\n", LogOf(2).Replace("\r", ""));
     }
 
     [Fact]

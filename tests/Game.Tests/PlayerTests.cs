@@ -187,6 +187,31 @@ public class PlayerTests : SceneTest
     }
 
     [Fact]
+    public void AManualProceduralFlingHandlerChargesFromATouchAndDropsTheDragWhenFlingingIsDisabled()
+    {
+        var player = FloatingPlayer();
+        var config = ScriptableObject.CreateInstance<FlingHandlerConfig>();
+        config.ChargeCurve = AnimationCurve.Linear(0f, 0f, 0.5f, 1f);
+        config.AfterCharge = After.KeepCharging;
+        var launcher = Build<ProceduralFlingHandler>(null, h => { h.Config = config; h.AutomaticDrag = false; });
+        UseFling(player, launcher, new Vector3(0f, 0f, 90f));
+        player.RequestCanFlingHandle();
+        Engine.Run(5, Dt);
+        Assert.False(launcher.IsDragging);
+
+        launcher.StartTouch();
+        Engine.Run(15, Dt);
+        Assert.True(launcher.IsDragging && launcher.DraggedChargeAmount > 0.4f);
+        var disabled = player.CreateDisableFlingingHandle();
+        Engine.Step(Dt);
+        Assert.False(launcher.IsDragging);
+        disabled.DestroyHandle();
+        launcher.StartTouch();
+        Engine.Run(2, Dt);
+        Assert.InRange(launcher.DraggedChargeAmount, 0.01f, 0.1f);
+    }
+
+    [Fact]
     public void ProceduralFlingAngleSweepsItsAimAcrossItsRangeWhicheverWayItIsTurned()
     {
         foreach (var turn in new[] { 60f, -60f })

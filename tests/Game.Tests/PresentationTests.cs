@@ -122,6 +122,11 @@ public class SplineTests : PresentationTest
         line.ToTF = 1f;
         Engine.Step(0.02f);
         Assert.Equal(10f, Vertices(line).Max(v => v.x), 3);
+
+        // From within the last step of the spline's approximation to the end.
+        line = Build<CyreNiaQuickLine>(null, "Spline", Line(), "FromTF", 0.97f, "Width", 2f);
+        Engine.Step(0.02f);
+        Assert.Equal(9.7f, Vertices(line).Min(v => v.x), 3);
     }
 
     [Fact]

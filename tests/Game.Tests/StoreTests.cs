@@ -256,6 +256,20 @@ public class StoreTests : SceneTest
     }
 
     [Fact]
+    public void TakingTheDragAwayWhileThePurchaseIsPendingLiftsTheLoadingBlock()
+    {
+        var handler = PackHandler(Pack("Pirates", CostumePackPurchaseMode.MustPurchase, null), r => { });
+        Singleton<OpenIABPurchaseService>.Instance.gameObject.SetActive(false);
+        Accept().onClick.Invoke();
+        Engine.Run(3, 0.02f);
+        Assert.True(Loading());
+
+        handler.CanDrag = false;
+        Engine.Step(0.02f);
+        Assert.False(Loading());
+    }
+
+    [Fact]
     public void AlertShowsTitleMessageAndButtonsOnTheModalStackAndResolvesWithTheClickedIndex()
     {
         var result = AlertBox.Alert("Oops", "No store", "OK", "Retry", "Quit");

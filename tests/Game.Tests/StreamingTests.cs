@@ -116,13 +116,27 @@ public class StreamingTests : SceneTest
     {
         var lamps = new List<BooleanDispatcher>();
         ActionDispatcher flip = null;
-        var level = MakeSceneNode("Level", World(), root =>
+        SceneNode level = null;
+        void Toggle(Transform root, string name, UniqueID id, ActionDispatcher source = null)
+        {
+            var toggle = Wired<ActionToggle>("ListenTo", ListenTo(source ?? flip), root);
+            toggle.ToToggle = Make<BooleanDispatcher>(name, root);
+            Set(toggle, "Sleep", id);
+            lamps.Add(toggle.ToToggle);
+        }
+        level = MakeSceneNode("Level", World(), root =>
         {
             flip = Make<ActionDispatcher>("Flip", root);
-            var toggle = Wired<ActionToggle>("ListenTo", ListenTo(flip), root);
-            toggle.ToToggle = Make<BooleanDispatcher>("Lamp", root);
-            Set(toggle, "Sleep", SleepId("lamp-toggle", root));
-            lamps.Add(toggle.ToToggle);
+            Toggle(root, "Lamp", SleepId("lamp-toggle", root));
+            // Two GUID objects saved before their ids were made, which the serializer keeps empty.
+            Toggle(root, "Dark", SleepId("", root), Make<ActionDispatcher>("Still", root));
+            Toggle(root, "Unsaved", SleepId("", root));
+            // A second root of the node, which wakes in the same Update.
+            var annex = new GameObject("Annex");
+            annex.SetActive(false);
+            Set(annex.AddComponent<SceneGraphHierarchy>(), "Node", level);
+            Toggle(annex.transform, "Annex", SleepId("annex-toggle", annex.transform));
+            annex.SetActive(true);
         });
         var elsewhere = MakeSceneNode("Elsewhere", level.World);
         Stream(level);
@@ -132,7 +146,7 @@ public class StreamingTests : SceneTest
         Stream(elsewhere);
         Assert.False(lamps[0]);
         Stream(level);
-        Assert.True(lamps[1].IsEnabled);
+        Assert.Equal(new[] { true, false, false, true }, lamps.Skip(4).Select(l => l.IsEnabled));
     }
 
     [Fact]
@@ -164,6 +178,13 @@ public class StreamingTests : SceneTest
         Engine.Step(0.02f);
         Assert.False(Manager.Loading);
         Assert.Equal(new[] { other }, Rooted(a, b, other));
+
+        Manager.LoadStyle = SceneGraphLoadingStyle.AsyncPreloadFirst;
+        Manager.ActivateNode(a);
+        Engine.Run(10, 0.02f);
+        Assert.True(Manager.Loading);
+        Object.Destroy(Manager);
+        Assert.True(Engine.RunUntil(() => GameObject.Find("A") != null));
     }
 
     [Fact]

@@ -162,6 +162,15 @@ public class AccelerationTests : ZoneTest
         Engine.Run(2, Dt);
         // Bidirectional: driven the way it goes; 0.5 off the line the steering is 75.
         Near(new Vector2(-3f, 0.5f - 75f * Dt), player.Velocity);
+
+        // One way: a ball at rest is driven along the spline and one going back is braked.
+        zone.Bidirectional = false;
+        Leave(player);
+        var resting = Player(0f, 0f);
+        var backward = Player(2f, 0f, -2f, 0f);
+        Engine.Run(2, Dt);
+        Near(new Vector2(1f, 0f), resting.Velocity);
+        Near(new Vector2(-1f, 0f), backward.Velocity);
     }
 
     [Fact]
