@@ -35,6 +35,10 @@ public class BuoyController : MonoBehaviour {
 		Colly.OnPlayerEnteredZone += HandleOnPlayerEnteredZone;
 	}
 
+	void OnDestroy() {
+		Colly.OnPlayerEnteredZone -= HandleOnPlayerEnteredZone;
+	}
+
 	void Start () {
 
 		if (Spline != null && !Spline.IsInitialized)
@@ -42,6 +46,9 @@ public class BuoyController : MonoBehaviour {
 			Spline.RefreshImmediately();
 		}
 
+		// Without a spline there are no control points to move.
+		if (Spline == null)
+			return;
 		foreach (CurvySplineSegment seg in Spline.ControlPoints) {
 			Infos.Add(new BuoySegmentInfo(seg.transform.position, seg, Damping));
 		}
@@ -64,6 +71,8 @@ public class BuoyController : MonoBehaviour {
 
 	void HandleOnPlayerEnteredZone (PhysicsZoneHandler handler, PhysicsZoneHandlerEventInfo info)
 	{
+		if (Spline == null)
+			return;
 		int i = 0;
 		
 		// Infos is indexed in the same order as the control points. This assumes the control

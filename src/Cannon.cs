@@ -209,8 +209,8 @@ public class Cannon : MonoBehaviour, GameInterfaceSource<IReceiver>, IAngle, IPl
 
             IPlayer player = client.Key;
 
-            // Teleport before the position lock is created so the lock starts at the cannon's
-            // centre.
+            // The position lock created below drops this queued teleport, so nothing fires when
+            // the lock is released; the lock itself holds the player at the cannon's centre.
             client.Key.TeleportTo(transform.position);
 
 			if (client.Value.Client.HidePlayer)
@@ -482,10 +482,11 @@ public class Cannon : MonoBehaviour, GameInterfaceSource<IReceiver>, IAngle, IPl
 	{
 		if (info.IsInCannon)
 		{
-            info.disablePlayerControlHandle.DestroyHandle();
+            // A client still pending, received since the last Update, has no handles yet.
+            info.disablePlayerControlHandle?.DestroyHandle();
             info.disablePlayerControlHandle = null;
 
-            info.lockPlayerPositionHandle.DestroyHandle();
+            info.lockPlayerPositionHandle?.DestroyHandle();
             info.lockPlayerPositionHandle = null;
 
 			if (info.Client != null)
@@ -496,12 +497,12 @@ public class Cannon : MonoBehaviour, GameInterfaceSource<IReceiver>, IAngle, IPl
 				}
 				if (info.Client.IsCharging)
 				{
-					info.chargingHandle.DestroyHandle();
+					info.chargingHandle?.DestroyHandle();
 					info.chargingHandle = null;
 				}
 				if (info.Client.HidePlayer)
 				{
-					info.hidePlayerHandle.DestroyHandle();
+					info.hidePlayerHandle?.DestroyHandle();
 					info.hidePlayerHandle = null;
 				}
 				if (info.Client.FlingHandler != null)

@@ -20,7 +20,8 @@ public class ScaleWithCameraDistance : MonoBehaviour
 			// Distance along the camera's view axis, not the straight-line distance.
 			float distanceFromCamera = Vector3.Dot(transform.position - camera.transform.position, camera.transform.forward);
 			
-			scale = Mathf.InverseLerp(0.0f, distanceFromCamera, MaxCameraDist);
+			// Nearer than MaxCameraDist, at the camera or behind it, the scale stays 1.
+			scale = Mathf.InverseLerp(0.0f, Mathf.Max(distanceFromCamera, MaxCameraDist), MaxCameraDist);
 		}
 		
 		// Orthographic cameras keep the original scale.

@@ -7,7 +7,7 @@ public static class SceneGraphUtility
   /// </summary>
   public static GameObject InstantiatePrefabWithinSceneNode(this GameObject o, GameObject prefab)
   {
-    return InstantiatePrefabWithinSceneNode(o, prefab, prefab.transform.position, prefab.transform.rotation);
+    return prefab == null ? null : InstantiatePrefabWithinSceneNode(o, prefab, prefab.transform.position, prefab.transform.rotation);
   }
 
   public static GameObject InstantiatePrefabWithinSceneNode(this GameObject o, GameObject prefab, Vector3 position, Quaternion rotation)
