@@ -32,6 +32,15 @@ public class CannonTests : SceneTest
         });
     }
 
+    /// <summary>A generator entry as the inspector makes it, with an empty filter; a null generator leaves it empty.</summary>
+    static object GeneratorInfo(CannonClientGenerator generator)
+    {
+        var info = Activator.CreateInstance(typeof(Cannon).GetNestedType("CannonClientGeneratorInfo", BindingFlags.NonPublic));
+        Set(info, "Generator", generator);
+        Set(info, "Filter", new IPermissionFilterContainer());
+        return info;
+    }
+
     /// <summary>A cannon with a trigger zone and one client generator, built inactive so setUp runs before Awake.</summary>
     static Cannon MakeCannon(FlingClient client, Vector3 at, Action<Cannon> setUp = null)
     {
@@ -41,10 +50,7 @@ public class CannonTests : SceneTest
         go.GetComponent<CircleCollider2D>().isTrigger = true;
         go.AddComponent<CannonClientGenerator>().ClientPrefab = client;
         var cannon = go.AddComponent<Cannon>();
-        var info = Activator.CreateInstance(typeof(Cannon).GetNestedType("CannonClientGeneratorInfo", BindingFlags.NonPublic));
-        Set(info, "Generator", go.GetComponent<CannonClientGenerator>());
-        Set(info, "Filter", new IPermissionFilterContainer());
-        ((IList)Get(cannon, "Generators")).Add(info);
+        ((IList)Get(cannon, "Generators")).Add(GeneratorInfo(go.GetComponent<CannonClientGenerator>()));
         if (setUp != null) setUp(cannon);
         go.SetActive(true);
         return cannon;
@@ -223,12 +229,7 @@ public class CannonTests : SceneTest
     [Fact]
     public void ACannonLetsGoOfAPlayerDestroyedInsideItAndPassesOverAnEmptyGeneratorEntry()
     {
-        var cannon = MakeCannon(ClientPrefab(Make<ActionDispatcher>()), Vector3.zero, c =>
-        {
-            var empty = Activator.CreateInstance(typeof(Cannon).GetNestedType("CannonClientGeneratorInfo", BindingFlags.NonPublic));
-            Set(empty, "Filter", new IPermissionFilterContainer());
-            ((IList)Get(c, "Generators")).Insert(0, empty);
-        });
+        var cannon = MakeCannon(ClientPrefab(Make<ActionDispatcher>()), Vector3.zero, c => ((IList)Get(c, "Generators")).Insert(0, GeneratorInfo(null)));
         Engine.Step(0.02f);
         var player = MakePlayer(new Vector2(0f, 1.5f));
         Assert.True(Engine.RunUntil(() => cannon.PlayerInsideCannon.IsEnabled));

@@ -283,12 +283,12 @@ public class ComboTests : SceneTest
         PlayerProfileManager.Instance.Current.UnlockProgressMarker("Bank2");
         Combo.ModifyCombo(new ComboModifierInfo(12));
         Engine.Run(2, 0.02f);
-        var sequencer = factory.GetComponentInChildren<PointBankSequencer>();
-        Assert.False(((BooleanDispatcher)Get(sequencer, "OnCompleteDispatcher")).IsEnabled);
+        var complete = (BooleanDispatcher)Get(factory.GetComponentInChildren<PointBankSequencer>(), "OnCompleteDispatcher");
+        Assert.False(complete.IsEnabled);
 
         Deposit(factory);
         Assert.True(PlayerProfileManager.Instance.Current.CheckFlag("Bank1"));
-        Assert.True(((BooleanDispatcher)Get(sequencer, "OnCompleteDispatcher")).IsEnabled);
+        Assert.True(complete.IsEnabled);
     }
 
     [Fact]
