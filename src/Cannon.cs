@@ -209,8 +209,8 @@ public class Cannon : MonoBehaviour, GameInterfaceSource<IReceiver>, IAngle, IPl
 
             IPlayer player = client.Key;
 
-            // The position lock created below drops this queued teleport, so nothing fires when
-            // the lock is released; the lock itself holds the player at the cannon's centre.
+            // Teleport before the position lock is created so the lock starts at the cannon's
+            // centre.
             client.Key.TeleportTo(transform.position);
 
 			if (client.Value.Client.HidePlayer)

@@ -707,7 +707,6 @@ GameInterfaceSource<IPlayer>
 	public PositionHandle createPositionLockHandle( Vector3 initialPosition )
 	{
 		ClearCumulativePhysicsChanges();
-		TeleportToApply.Clear();
 		var result = PositionLockManager.CreateHandle();
 		result.Position = initialPosition;
 		return result;

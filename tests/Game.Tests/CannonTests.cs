@@ -115,6 +115,17 @@ public class CannonTests : SceneTest
         Assert.False(player.HidePlayer.IsOverriden);
         Assert.InRange(player.Velocity.y, 9f, 10f);
         Assert.Equal(0f, player.Velocity.x, 3);
+
+        // A cannon that fires as the player enters, before a physics step, flings it from its centre.
+        var fireAtOnce = Make<ActionDispatcher>("FireAtOnce");
+        var atOnce = MakeCannon(ClientPrefab(fireAtOnce), new Vector3(20f, 3f, 0f));
+        var onEnter = Make<ActionConsumer>();
+        onEnter.OnPendingActionsDelegate = () => fireAtOnce.Dispatch(fireAtOnce);
+        atOnce.OnPlayerEnter.AddActionConsumer(onEnter);
+        var second = MakePlayer(new Vector2(20.3f, 3.5f));
+        Assert.True(Engine.RunUntil(() => second.Velocity.x > 0f, 60, 0.02f));
+        Assert.Equal(20f, second.transform.position.x - second.Velocity.x * 0.02f, 2);
+        Assert.Equal(3f, second.transform.position.y, 1);
         Assert.Empty(Engine.Exceptions);
     }
 
