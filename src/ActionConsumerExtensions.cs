@@ -8,13 +8,13 @@ public static class ActionConsumerExtensions {
 	/// Empties the whole queue but counts only positive events.
 	/// </summary>
 	public static int ConsumePositiveActions (this ActionConsumer c) {
-		int num = 0;
-		foreach (ActionDispatcherEvent event2 in c.ConsumableActions) {
-			if (event2.State.IsPositive) {
-				num++;
+		int count = 0;
+		foreach (ActionDispatcherEvent e in c.ConsumableActions) {
+			if (e.State.IsPositive) {
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public static int ConsumeActions(this ActionConsumer c) {

@@ -97,7 +97,7 @@ public class AlertBox : MonoBehaviour
     void Start()
     {
         this.SuperInject();
-        ModalStack.PushModal(this.gameObject, 4);
+        ModalStack.PushModal(this.gameObject, (int)ModalCategories.Alert);
     }
 
     /// <summary>
