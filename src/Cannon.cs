@@ -297,7 +297,7 @@ public class Cannon : MonoBehaviour, GameInterfaceSource<IReceiver>, IAngle, IPl
 			// results wait and the release signal ejects the players.
 			if (ReleaseOverride.Count <= 0 && client.Value.LastestFlingResult.Count > 0)
 			{
-				FlingResult vel = client.Value.LastestFlingResult[0];
+				FlingResult flingResult = client.Value.LastestFlingResult[0];
 				client.Value.LastestFlingResult.Clear();
 
 				// The angle captured at fling time wins over the current rotation; it falls back
@@ -314,11 +314,11 @@ public class Cannon : MonoBehaviour, GameInterfaceSource<IReceiver>, IAngle, IPl
 				EjectPlayer(client.Key, client.Value);
 				// Unit vector from the angle times impulse, e.g. 90 degrees and impulse 10 gives
 				// (0, 10); retained velocity times mass is then added as momentum.
-				Vector2 impulse = new Vector2(Mathf.Cos(withAngle * Mathf.Deg2Rad), Mathf.Sin(withAngle * Mathf.Deg2Rad)) * vel.Impulse;
+				Vector2 impulse = new Vector2(Mathf.Cos(withAngle * Mathf.Deg2Rad), Mathf.Sin(withAngle * Mathf.Deg2Rad)) * flingResult.Impulse;
 				impulse += client.Value.RetainedVelocity * client.Key.Mass;
 
 				client.Key.ApplyImpulse(impulse);
-				client.Key.ApplySpin(vel.Impulse);
+				client.Key.ApplySpin(flingResult.Impulse);
 				// The player's up axis is taken as its forward, hence the 90-degree offset.
 				client.Key.AlignTo(withAngle - 90.0f);
 			}
@@ -359,9 +359,7 @@ public class Cannon : MonoBehaviour, GameInterfaceSource<IReceiver>, IAngle, IPl
 	/// </summary>
 	private void UpdateAngle(float newAngle)
 	{
-		float selectedAngle = newAngle;
-
-		float angleDist = Mathf.Abs((Mathf.DeltaAngle(selectedAngle, transform.rotation.eulerAngles.z)));
+		float angleDist = Mathf.Abs(Mathf.DeltaAngle(newAngle, transform.rotation.eulerAngles.z));
 		if (angleDist > 0.1f)
 		{
 			Vector3 angles = transform.rotation.eulerAngles;
@@ -433,7 +431,7 @@ public class Cannon : MonoBehaviour, GameInterfaceSource<IReceiver>, IAngle, IPl
 			{
 				// Fling results are queued and consumed in Update, keeping the launch on the
 				// cannon's own frame.
-				fc.FlingHandler.OnFling += (FlingResult velocity) =>
+				fc.FlingHandler.OnFling += (FlingResult flingResult) =>
 					{
 						if (wasOmnidirectional && fc.GameInterface != null)
 						{
@@ -444,7 +442,7 @@ public class Cannon : MonoBehaviour, GameInterfaceSource<IReceiver>, IAngle, IPl
 							info.LatestFlingAngle.Add(Angle);
 						}
 
-						info.LastestFlingResult.Add(velocity);
+						info.LastestFlingResult.Add(flingResult);
 					};
 			}
 
