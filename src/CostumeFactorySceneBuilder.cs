@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -22,24 +21,24 @@ public class CostumeFactorySceneBuilder : MonoBehaviour
     {
         this.counterX = 0;
         this.counterY = 0;
-        List<CostumePieceInfo> list = Enumerable.ToList<CostumePieceInfo>(Enumerable.Where<CostumePieceInfo>(GameVarDatabase.AllCostumeInfos(), (Func<CostumePieceInfo, bool>)(o => o.Type == this.ofType)));
+        List<CostumePieceInfo> list = GameVarDatabase.AllCostumeInfos().Where(o => o.Type == this.ofType).ToList();
         // Column height is the ceiling of the square root of the count, e.g. 10 pieces gives
         // columns of 4, so 3 columns.
-        int num = Mathf.CeilToInt(Mathf.Sqrt((float)list.Count));
+        int columnHeight = Mathf.CeilToInt(Mathf.Sqrt(list.Count));
         for (int index = 0; index < list.Count; ++index)
         {
             // Keeps only pieces whose fraction index/count lies within [startPercent, endPercent],
             // e.g. with 10 pieces and 0.5..1 it keeps indices 5 to 9.
-            if ((double)index * 1.0 / (double)list.Count >= (double)this.startPercent && (double)index * 1.0 / (double)list.Count <= (double)this.endPercent)
+            if ((double)index / list.Count >= this.startPercent && (double)index / list.Count <= this.endPercent)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate((UnityEngine.Object)this.CharacterLineObj) as GameObject;
+                GameObject line = UnityEngine.Object.Instantiate(this.CharacterLineObj) as GameObject;
                 // The line prefab must carry a CostumeInfoSource, or this throws.
-                gameObject.GetComponent<CostumeInfoSource>().PieceInfo = list[index];
+                line.GetComponent<CostumeInfoSource>().PieceInfo = list[index];
                 // Grid counters advance only for kept pieces, so a filtered subset still starts at
                 // the origin with no gaps.
-                gameObject.transform.localPosition = new Vector3((float)this.counterX * this.xDistanceOffset, (float)this.counterY * this.yDistanceOffset, 0.0f);
+                line.transform.localPosition = new Vector3(this.counterX * this.xDistanceOffset, this.counterY * this.yDistanceOffset, 0.0f);
                 ++this.counterY;
-                if (this.counterY == num)
+                if (this.counterY == columnHeight)
                 {
                     this.counterY = 0;
                     ++this.counterX;

@@ -19,7 +19,7 @@ public class CostumePieceInfo {
         GameObject instance = null;
         
         GameObject resource = Resources.Load<GameObject>("CostumePieces/" + ID);
-        if (resource != null && resource != null) {
+        if (resource != null) {
             instance = (GameObject)GameObject.Instantiate(resource, position, rotation);
         }
 
