@@ -73,9 +73,9 @@ public class ClickedSpriteSwap : MonoBehaviour
                 // assigned.
                 if(UnclickedOver != null && button != null)
                 {
-                    SpriteState tempc = button.spriteState;
-                    tempc.pressedSprite = UnclickedOver;
-                    button.spriteState = tempc;
+                    SpriteState spriteState = button.spriteState;
+                    spriteState.pressedSprite = UnclickedOver;
+                    button.spriteState = spriteState;
                 }
 		    }
 		    else
@@ -91,9 +91,9 @@ public class ClickedSpriteSwap : MonoBehaviour
 			    ButtonImage.sprite = Clicked;
                 if(ClickedOver != null && button != null)
                 {
-                    SpriteState tempc = button.spriteState;
-                    tempc.pressedSprite = ClickedOver;
-                    button.spriteState = tempc;
+                    SpriteState spriteState = button.spriteState;
+                    spriteState.pressedSprite = ClickedOver;
+                    button.spriteState = spriteState;
                 }
 		    }
 		}

@@ -93,20 +93,20 @@ public class CreateScreenCapture : MonoBehaviour
             // The character in current play is skipped.
             if(c.ID != Singleton<GameController>.Instance.PlayerStateManager.CurrentClass.ID)
             {
-                GameObject temp;
+                GameObject art;
 
                 if (i == 0)
                 {
-                    temp = c.TryInstantiatePhotoBoothArt(PlayerOne.transform.position, PlayerOne.transform.rotation);
+                    art = c.TryInstantiatePhotoBoothArt(PlayerOne.transform.position, PlayerOne.transform.rotation);
                 }
                 else
                 {
-                    temp = c.TryInstantiatePhotoBoothArt(PlayerTwo.transform.position, PlayerTwo.transform.rotation);
+                    art = c.TryInstantiatePhotoBoothArt(PlayerTwo.transform.position, PlayerTwo.transform.rotation);
                 }
 
                 i++;
 
-                OtherPlayers.Add(temp);
+                OtherPlayers.Add(art);
             }
         }
     }

@@ -334,11 +334,11 @@ public static class CurvyExtensionUtility
     /// </summary>
     public static void CompareAnimationCurve(this ScriptableObject o, ref AnimationCurve toModify, AnimationCurve source, ref bool hasBeenModified)
     {
-        var b = false;
+        var differs = false;
         var i = toModify != null ? toModify.length : 0;
-        var i2 = source != null ? source.length : 0;
-        if (i != i2)
-            b = true;
+        var sourceLength = source != null ? source.length : 0;
+        if (i != sourceLength)
+            differs = true;
         else
         {
             i--;
@@ -346,13 +346,13 @@ public static class CurvyExtensionUtility
             {
                 if (!toModify[i].Equals(source[i]))
                 {
-                    b = true;
+                    differs = true;
                     break;
                 }
                 i--;
             }
         }
-        if (b)
+        if (differs)
         {
             if (toModify == null)
                 toModify = new AnimationCurve();
