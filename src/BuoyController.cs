@@ -23,20 +23,20 @@ public class BuoyController : MonoBehaviour {
 
 	private List<BuoySegmentInfo> Infos = new List<BuoySegmentInfo>();
 
-	private PhysicsZoneHandler Colly;
+	private PhysicsZoneHandler ZoneHandler;
 
 	void Awake() {
 		// Add a physics zone handler to the user-specified collider if there is one, otherwise use the one on this gameobject
 		if (ColliderOverride != null) {
-			Colly = ColliderOverride.GetOrAddPhysicsZoneHandler();
+			ZoneHandler = ColliderOverride.GetOrAddPhysicsZoneHandler();
 		} else {
-			Colly = this.GetOrAddPhysicsZoneHandler();
+			ZoneHandler = this.GetOrAddPhysicsZoneHandler();
 		}
-		Colly.OnPlayerEnteredZone += HandleOnPlayerEnteredZone;
+		ZoneHandler.OnPlayerEnteredZone += HandleOnPlayerEnteredZone;
 	}
 
 	void OnDestroy() {
-		Colly.OnPlayerEnteredZone -= HandleOnPlayerEnteredZone;
+		ZoneHandler.OnPlayerEnteredZone -= HandleOnPlayerEnteredZone;
 	}
 
 	void Start () {

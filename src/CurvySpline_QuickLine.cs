@@ -134,7 +134,7 @@ public class CyreNiaQuickLine : MonoBehaviour,CurvyRefreshTarget,CurvySplineList
 				startPerp,
 				endPos,
 				endPerp;
-			GetFirstPoint(points, out startIndex, out startPos, out startPerp, out endIndex, out endPos, out endPerp);
+			GetEndPoints(points, out startIndex, out startPos, out startPerp, out endIndex, out endPos, out endPerp);
 
 			// Compute indices to process
 			var splinePointCount = 2;
@@ -251,7 +251,7 @@ public class CyreNiaQuickLine : MonoBehaviour,CurvyRefreshTarget,CurvySplineList
         return true;
 	}
 
-	private void GetFirstPoint(List<Vector3> points, out int? startIndex, out Vector3 startPos, out Vector3 startPerp,out int? endIndex, out Vector3 endPos, out Vector3 endPerp ) {
+	private void GetEndPoints(List<Vector3> points, out int? startIndex, out Vector3 startPos, out Vector3 startPerp,out int? endIndex, out Vector3 endPos, out Vector3 endPerp ) {
 		startIndex = null;
 		endIndex = null;
 
