@@ -1,16 +1,28 @@
 using System;
 
 namespace com.cyvetro.Promise {
-	public interface IPromise<TResult> : IPromise {
+	public interface IPromise {
 		/// <summary>
-		/// Each method returns the promise so calls can be chained.
+		/// Done runs on success, Fail on rejection and Always in both cases.
 		/// </summary>
-		IPromise<TResult> Done(Action<TResult> callback);
-		IPromise<TResult> Fail(Action<Exception> callback);
-		IPromise<TResult> Always(Action callback);
+		IPromise Done(Action callback);
+		
+		IPromise Fail(Action<Exception> callback);
+		
+		IPromise Always(Action callback);
+		
 		/// <summary>
-		/// Read Result only after resolution.
+		/// Chains a following promise after this one.
 		/// </summary>
-		TResult Result { get; }
+		IPromise Then(IPromise nextPromise);
+		
+		/// <summary>
+		/// Check these states before reading Error.
+		/// </summary>
+		bool IsPending();
+		bool IsResolved();
+		bool IsRejected();
+		
+		Exception Error { get; }
 	}
 }
