@@ -6,10 +6,10 @@ public class DestroyIfRelease : MonoBehaviour
     {
         // Kept across scene loads in debug builds; in release builds it is destroyed during the
         // same Awake.
-        UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object)this.transform.gameObject);
+        UnityEngine.Object.DontDestroyOnLoad(this.transform.gameObject);
         if (!UnityEngine.Debug.isDebugBuild)
         {
-            UnityEngine.Object.Destroy((UnityEngine.Object)this.gameObject);
+            UnityEngine.Object.Destroy(this.gameObject);
         }
     }
 }

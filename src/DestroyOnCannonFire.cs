@@ -10,16 +10,16 @@ public class DestroyOnCannonFire : MonoBehaviour
     private ActionConsumer Consumer;
     private void Awake()
     {
-        this.Consumer = this.AddConsumerListeningToAll((IEnumerable<IActionDispatcherContainer>)this.ListenTo);
+        this.Consumer = this.AddConsumerListeningToAll(this.ListenTo);
     }
     private void OnEnable()
     {
         // Setting the delegate runs it at once if actions arrived while disabled.
-        this.Consumer.OnPendingActionsDelegate = new System.Action(this.HandleAction);
+        this.Consumer.OnPendingActionsDelegate = this.HandleAction;
     }
     private void OnDisable()
     {
-        this.Consumer.OnPendingActionsDelegate = (System.Action)null;
+        this.Consumer.OnPendingActionsDelegate = null;
     }
     private void HandleAction()
     {
@@ -31,8 +31,8 @@ public class DestroyOnCannonFire : MonoBehaviour
     private IEnumerator ScheduleTrigger()
     {
         // Waits one frame before destroying the object.
-        yield return (object)null;
-        UnityEngine.Object.Destroy((UnityEngine.Object)this.gameObject);
-        print((object)"test");
+        yield return null;
+        UnityEngine.Object.Destroy(this.gameObject);
+        print("test");
     }
 }

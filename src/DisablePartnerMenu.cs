@@ -10,9 +10,9 @@ public class DisablePartnerMenu : MonoBehaviour
     private void OnEnable()
     {
         // Nothing happens without a Partner.
-        if (!((UnityEngine.Object)this.Partner != (UnityEngine.Object)null))
+        if (this.Partner == null)
             return;
-        if ((UnityEngine.Object)this.DisablePartner != (UnityEngine.Object)null)
+        if (this.DisablePartner != null)
             this.DisablePartner.SetActive(false);
         this.Partner.SetActive(false);
     }
@@ -20,7 +20,7 @@ public class DisablePartnerMenu : MonoBehaviour
     private void OnDisable()
     {
         // DisablePartner is restored only when both objects are set and Partner is still inactive.
-        if (!((UnityEngine.Object)this.Partner != (UnityEngine.Object)null) || !((UnityEngine.Object)this.DisablePartner != (UnityEngine.Object)null) || this.Partner.activeSelf)
+        if (this.Partner == null || this.DisablePartner == null || this.Partner.activeSelf)
             return;
         this.DisablePartner.SetActive(true);
     }
