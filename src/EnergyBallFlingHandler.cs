@@ -106,7 +106,7 @@ public class EnergyBallFlingHandler : MonoBehaviour, IFlingHandler, IParameteriz
 	{
 		get 
 		{
-			return (Vector2)getDragPos();
+			return getDragPos();
 		}
 	}
 	#endregion
@@ -283,8 +283,7 @@ public class EnergyBallFlingHandler : MonoBehaviour, IFlingHandler, IParameteriz
 	{
 		if(isDragging)
 		{
-			float dragTime = timeDragging;
-			return Config.ChargeCurve.Evaluate(dragTime);
+			return Config.ChargeCurve.Evaluate(timeDragging);
 		}
 		
 		return 0;

@@ -52,18 +52,18 @@ public class EnergyBallFlingRenderer : MonoBehaviour
 	{
 
 
-		var y = Handler.Result;
+		var handler = Handler.Result;
 
 		// Hidden when there is no handler result, the hide manager overrides, or no drag is in
 		// progress.
-		if(	y == null
+		if(	handler == null
 		   ||
 			(
 				HideManager != null &&
 				HideManager.IsOverriden
 			)
 		   ||
-		   !y.IsDragging
+		   !handler.IsDragging
 		   )
 		{
 			if(SpriteRenderer != null)
@@ -83,14 +83,14 @@ public class EnergyBallFlingRenderer : MonoBehaviour
 			{
 				SpriteRenderer.enabled = true;
 			}
-			Vector3 w = y.DraggedPosition;
+			Vector3 dragPoint = handler.DraggedPosition;
 			// The drag point is put on this object's depth so the facing and line stay in its
 			// plane.
-			w.z = transform.position.z;
+			dragPoint.z = transform.position.z;
 			
 			if(LineRenderer != null)
 			{
-				var localClick = LineRenderer.transform.InverseTransformPoint(w);
+				var localClick = LineRenderer.transform.InverseTransformPoint(dragPoint);
 				
 				// A touch exactly on the line renderer's origin has no direction, so no line is
 				// drawn.
@@ -140,7 +140,7 @@ public class EnergyBallFlingRenderer : MonoBehaviour
 			
 			Vector3 p = transform.position;
 			
-			var facing = w - p;
+			var facing = dragPoint - p;
 
 			// Facing is kept from the last frame when the drag point sits exactly on the object.
 			if(facing.magnitude > 0f)
@@ -151,7 +151,7 @@ public class EnergyBallFlingRenderer : MonoBehaviour
 			// Scrubs the dragging animation by the charge curve value.
 			if(DraggingState.IsInSelectedState)
 			{
-				DraggingState.SetTimeInState(y.DraggedChargeAmount);
+				DraggingState.SetTimeInState(handler.DraggedChargeAmount);
 			}
 
 			IsDragging.ApplyBool(true);

@@ -75,7 +75,7 @@ public class FlingTimeScaler : MonoBehaviour
 	/// Snapping finishes the slow-down at once and jumps global time to its target; otherwise the
 	/// override eases out.
 	/// </summary>
-	void HandleOnFling(FlingResult velocity)
+	void HandleOnFling(FlingResult result)
 	{
 		if(Override != null)
 		{
@@ -112,9 +112,7 @@ public class FlingTimeScaler : MonoBehaviour
 				timeDragging = 0;
 			}
 
-			var curveScale = TimeScale.Evaluate(timeDragging);
-
-			scale = curveScale;
+			scale = TimeScale.Evaluate(timeDragging);
 		}
 
 		// Update global time scale.

@@ -28,8 +28,8 @@ public class FollowPlayer : MonoBehaviour
 				{
 					// On a spline the target is the spline point nearest the player, keeping
 					// motion on the path.
-					var nearestPoint = OnSpline.GetNearestPointTF(g.transform.position);
-					MoveConfig.Target = OnSpline.Interpolate(nearestPoint);
+					var nearestTF = OnSpline.GetNearestPointTF(g.transform.position);
+					MoveConfig.Target = OnSpline.Interpolate(nearestTF);
 				}
 			}
 			else

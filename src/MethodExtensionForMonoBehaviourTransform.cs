@@ -67,8 +67,7 @@ public static class MethodExtensionForMonoBehaviourTransform
             transform = transform.parent;
         }
         if(collider != null) {
-            var openHandler = GetOrAddComponent<PhysicsZoneHandler>(collider);
-            return openHandler;
+            return GetOrAddComponent<PhysicsZoneHandler>(collider);
         } else if(!optional) {
             // With optional set, a missing collider returns null instead of throwing.
             throw new ArgumentException("No Collider2D exists on this game object or any of its parents");
