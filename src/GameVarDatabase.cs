@@ -157,7 +157,7 @@ public static class GameVarDatabase
             }
             // This flattens the adjacency sets into an ILookup so callers can index any node
             // without a missing-key exception.
-            SceneGraphSeamless = bidiDictionarySeamless.SelectMany(pair => pair.Value.Select(set => new { From = pair.Key, To = set })).ToLookup(obj => obj.From, obj => obj.To);
+            SceneGraphSeamless = bidiDictionarySeamless.SelectMany(pair => pair.Value.Select(node => new { From = pair.Key, To = node })).ToLookup(obj => obj.From, obj => obj.To);
 
             var bidiDictionary = new Dictionary<SceneNode, HashSet<SceneNode>>();
             foreach (var edge in sceneEdgesInResources)
@@ -182,7 +182,7 @@ public static class GameVarDatabase
                     bidiDictionary[edge.To].Add(edge.From);
                 }
             }
-            SceneGraph = bidiDictionary.SelectMany(pair => pair.Value.Select(set => new { From = pair.Key, To = set })).ToLookup(obj => obj.From, obj => obj.To);
+            SceneGraph = bidiDictionary.SelectMany(pair => pair.Value.Select(node => new { From = pair.Key, To = node })).ToLookup(obj => obj.From, obj => obj.To);
 
             var placementsInResources = Resources.LoadAll<MarketPlacement>("Data/Placements");
             AllPlacements = placementsInResources.Select(o => o.ID).Distinct().ToList();
