@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -159,7 +158,7 @@ public class PhysicsFlingZone : MonoBehaviour
 
     void OnEnable()
     {
-        OnFlingUsed.OnPendingActionsDelegate = new Action(HandleFlingUsed);
+        OnFlingUsed.OnPendingActionsDelegate = HandleFlingUsed;
         GameController.Instance.ComboController.OnComboRefresh += HandleOnComboFinished;
         UpdateCanFling();
     }

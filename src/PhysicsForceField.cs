@@ -37,7 +37,7 @@ public class PhysicsForceField : MonoBehaviour
             {
                 if (vectorField.Result != null)
                 {
-                    vec += vectorField.Result.VectorAtPosition((Vector2)player.Position);
+                    vec += vectorField.Result.VectorAtPosition(player.Position);
                 }
             }
 

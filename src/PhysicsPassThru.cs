@@ -161,17 +161,17 @@ public class PhysicsPassThru : MonoBehaviour
     public static Vector3 ProjectPointLine(Vector3 point, Vector3 lineStart, Vector3 lineEnd)
     {
         Vector3 rhs = point - lineStart;
-        Vector3 vector2 = lineEnd - lineStart;
-        float magnitude = vector2.magnitude;
-        Vector3 lhs = vector2;
+        Vector3 segment = lineEnd - lineStart;
+        float magnitude = segment.magnitude;
+        Vector3 lhs = segment;
         // A segment shorter than 1e-6 is not normalized; the clamp then returns a point near
         // lineStart.
         if (magnitude > 1E-06f)
         {
-            lhs = (Vector3)(lhs / magnitude);
+            lhs = lhs / magnitude;
         }
         // Clamping to the segment length projects onto the segment, not the infinite line.
-        float num2 = Mathf.Clamp(Vector3.Dot(lhs, rhs), 0f, magnitude);
-        return (lineStart + ((Vector3)(lhs * num2)));
+        float distanceAlong = Mathf.Clamp(Vector3.Dot(lhs, rhs), 0f, magnitude);
+        return lineStart + lhs * distanceAlong;
     }
 }

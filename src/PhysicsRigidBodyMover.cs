@@ -43,6 +43,6 @@ public class PhysicsRigidBodyMover : MonoBehaviour
         float angle = mat.QuaternionFromMatrix().eulerAngles.z;
         // Jumps faster than TeleportAboveVelocity are passed to the helper along with the step
         // time.
-        PhysicsUtility.MoveRigidBody2D(Body, new PhysicsUtility.MoveRigidBody2DInfo((Vector2)position, angle, TeleportAboveVelocity, Time.deltaTime));
+        PhysicsUtility.MoveRigidBody2D(Body, new PhysicsUtility.MoveRigidBody2DInfo(position, angle, TeleportAboveVelocity, Time.deltaTime));
     }
 }

@@ -164,19 +164,19 @@ public class PinballAnalyticsManager : Singleton<PinballAnalyticsManager>, IScen
 	}
 	#endregion
 	
-	private void HandleOnUnlockProgressMarkerWithId(string obj) {
+	private void HandleOnUnlockProgressMarkerWithId(string markerId) {
 		// First() throws if the id has no marker in the database.
-		ProgressMarkerInfo info = GameVarDatabase.AllMarkers().First(o => o.ID == obj);
-		AnalyticsService.ReportCustomEvent(obj, "game_progress", "unlock_progress_marker", info.WorldZone, null, null, GetContext());
+		ProgressMarkerInfo info = GameVarDatabase.AllMarkers().First(o => o.ID == markerId);
+		AnalyticsService.ReportCustomEvent(markerId, "game_progress", "unlock_progress_marker", info.WorldZone, null, null, GetContext());
 		if (GoogleAnalyticsService != null) {
-			GoogleAnalyticsService.LogEvent("game_progress", "unlock_progress_marker", obj, null);
+			GoogleAnalyticsService.LogEvent("game_progress", "unlock_progress_marker", markerId, null);
 		}
 	}
 
-	private void HandleOnUnlockCostumeSetWithId(string obj) {
-		AnalyticsService.ReportCustomEvent(obj, "game_progress", "unlock_costume_set", null, null, null, GetContext());
+	private void HandleOnUnlockCostumeSetWithId(string setId) {
+		AnalyticsService.ReportCustomEvent(setId, "game_progress", "unlock_costume_set", null, null, null, GetContext());
 		if (GoogleAnalyticsService != null) {
-			GoogleAnalyticsService.LogEvent("game_progress", "unlock_costume_set", obj, null);
+			GoogleAnalyticsService.LogEvent("game_progress", "unlock_costume_set", setId, null);
 		}
 	}
 	

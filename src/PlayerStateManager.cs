@@ -57,8 +57,8 @@ public class PlayerStateManager : MonoBehaviour, IPlayerFactory {
     }
 
     IPlayer SpawnPlayerBody(CharacterClassInfo classInfo, IPlayerSpawnInfo info)  {
-        GameObject gameObject = (GameObject)Resources.Load("Prefabs/PlayerBody");
-        IPlayer playerPrefab = (IPlayer)gameObject.GetComponent(typeof(IPlayer));
+        GameObject prefab = (GameObject)Resources.Load("Prefabs/PlayerBody");
+        IPlayer playerPrefab = (IPlayer)prefab.GetComponent(typeof(IPlayer));
         
         var body = PlayerFactory.Spawn(playerPrefab, info);
         CharacterGameInterface cgi = body.gameObject.AddComponent<CharacterGameInterface>();

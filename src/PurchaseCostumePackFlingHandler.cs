@@ -187,8 +187,8 @@ public class PurchaseCostumePackFlingHandler : MonoBehaviour, IFlingHandler
         // Only errors that ask to alert the user show a box, and the flow waits until it is
         // dismissed before flinging.
         if (error != null && error.ShouldAlertUserAboutException()) {
-            var temp = LocalizationService.GetErrorAlertData(error);
-            var p = AlertBox.Alert(temp.title, temp.message, temp.cancelMessage);
+            var alertData = LocalizationService.GetErrorAlertData(error);
+            var p = AlertBox.Alert(alertData.title, alertData.message, alertData.cancelMessage);
             while (p.IsPending()) {
                 yield return null;
             }
