@@ -6,6 +6,6 @@ public class RigidBody2DInspector : MonoBehaviour
     private void Update()
     {
         // Logs the collider's shape count every frame; Collider must be assigned.
-        UnityEngine.Debug.Log((object)this.Collider.shapeCount);
+        UnityEngine.Debug.Log(this.Collider.shapeCount);
     }
 }

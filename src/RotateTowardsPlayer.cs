@@ -7,7 +7,7 @@ public class RotateTowardsPlayer : MonoBehaviour {
     void FixedUpdate() {
         var mainPlayer = Singleton<GameController>.Instance.PlayerStateManager.MainPlayer;
         if (mainPlayer != null) {
-            var diff = mainPlayer.Position - (Vector3)transform.position;
+            var diff = mainPlayer.Position - transform.position;
             // Within ignoreDist the previous target is kept, which avoids jitter as the player
             // gets close to the pivot.
             if (diff.magnitude > ignoreDist) {

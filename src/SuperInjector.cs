@@ -220,7 +220,7 @@ public static class SuperInjector
                         Object prefabAsset = Resources.Load("Prefabs/DebugCanvas");
                         if (prefabAsset) {
                             GameObject instance = Object.Instantiate(prefabAsset) as GameObject;
-                            appContainer.Resolve<ModalStack>().PushModal(instance, 3);
+                            appContainer.Resolve<ModalStack>().PushModal(instance, (int)ModalCategories.DebugCanvas);
                         }
                     }
                 }
