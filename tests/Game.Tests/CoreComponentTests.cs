@@ -3,7 +3,7 @@ using AssemblyCSharp;
 using UnityEngine;
 using Xunit;
 
-public class CoreJobsTests : SceneTest
+public class CoreComponentTests : SceneTest
 {
     [Fact]
     public void DestroyInSecondsRemovesItsObjectAfterItsDelay()
